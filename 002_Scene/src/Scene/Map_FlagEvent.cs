@@ -1,0 +1,132 @@
+using System.Windows.Forms;
+
+using Microsoft.DirectX;
+using Microsoft.DirectX.Direct3D;
+using Microsoft.DirectX.DirectInput;
+using Microsoft.DirectX.DirectSound;
+
+using Microsoft.Win32;
+
+namespace Kioku
+{
+    partial class Program
+    {
+        static string Aburidashi()
+        {
+            string tag;
+            if (GameData.Tansu_Masaki == 1)
+            {
+                MessageWindow.Show("桜井 咲", "！","saki_normal.png");
+                MessageWindow.Show("桜井 蒔", "？","maki_nothing.png");
+                MessageWindow.Show("冗談のつもりで、おじいさんの紙を炙ってみた。");
+                using (Picture doll = new Picture())
+                {
+                    doll.width = 0.5f;
+                    doll.pictureformat = DirectX.TransparentFormat;
+                    doll.Reset("aburidashi.png");
+                    doll.FadeIn(1000);
+                    Wait.Run(1000);
+                    MessageWindow.Show("桜井 咲", "さっぱり解らない（キリッ","saki_normal.png");
+                    MessageWindow.Show("意外にも炙り出しだったが、やっぱりよくわからなかった。");
+                    doll.FadeOut(1000);
+                    Wait.Run(1000);
+                }
+                GameData.Tansu_Masaki = 2;
+                tag = "Move,Reset";
+            }
+            else
+            {
+                using (Picture abc = new Picture())
+                {
+                    abc.width = 0.5f;
+                    abc.pictureformat = DirectX.TransparentFormat;
+                    abc.Reset("aburidashi.png");
+                    abc.FadeIn(1000);
+                    Wait.Run(1000);
+                    MessageWindow.Show("ここで炙りだした紙があるが…この意味はなんだろう。何かを回すのか…？");
+                    abc.FadeOut(1000);
+                    Wait.Run(1000);
+                }
+                tag = "Move,Reset";
+            }
+            return tag;
+        }
+
+        static string Tansu_Masaki()
+        {
+            string tag;
+            MessageWindow.Show("ほとんど空だが、紙のようなものが入っている。");
+            using (Picture abc = new Picture())
+            {
+                abc.width = 0.5f;
+                abc.pictureformat = DirectX.TransparentFormat;
+                abc.Reset("hakushi.png");
+                abc.FadeIn(1000);
+                Wait.Run(1000);
+                MessageWindow.Show("桜井 咲", "何これ。白紙？","saki_nothing.png");
+                MessageWindow.Show("一応持っておくことにした。");
+                abc.FadeOut(1000);
+                Wait.Run(1000);
+            }
+            GameData.Tansu_Masaki = 1;
+            tag = "Move,Reset";
+            return tag;
+        }
+
+
+        static string Hand()
+        {
+            string tag;
+            using(Picture pic = new Picture())
+            using (MP3 mp3 = new MP3("surprise.mp3", false))
+            {
+                pic.height = 1f;
+                pic.pictureformat = DirectX.TransparentFormat;
+                pic.Reset("hand.png");
+                mp3.Play();
+                Wait.Run(1000);
+                pic.FadeOut(500);
+                Wait.Run(1000);
+                GameData.Phase = 15;
+                tag = "Move,Reset";
+            }
+            return tag;
+        }
+
+        static string Enter_Masaki()
+        {
+            string tag;
+            MessageWindow.Show("桜井 咲", "ふーん…嫌な気配はしないね。","saki_nothing.png");
+            MessageWindow.Show("咲にはだんだん霊感がついてきていた。ここには何もいないようだ。");
+            GameData.Phase = 12;
+            tag = "Move,Reset";
+            return tag;
+        }
+
+        static string Enter_Yasu()
+        {
+            string tag;
+            MessageWindow.Show("桜井 咲", "！？", "saki_surprised.png");
+            MessageWindow.Show("部屋中にこびりついた血…。");
+            MessageWindow.Show("これが意味するものとは…。");
+            GameData.Phase = 21;
+            tag = "Move,Reset";
+            return tag;
+        }
+
+        static string Enter()
+        {
+            string tag;
+            MessageWindow.Show("桜井 咲", "あれ？この部屋って入れたっけ？", "saki_nothing.png");
+            MessageWindow.Show("桜井 蒔", "ううん…さっき叔母さんを除霊したから封印が解けたのかも。", "maki_nothing.png");
+            MessageWindow.Show("桜井 咲", "え！？さっきの叔母さんだったの？", "saki_surprised.png");
+            MessageWindow.Show("桜井 蒔", "うん。", "maki_nothing.png");
+            MessageWindow.Show("桜井 咲", "…なんかごめん。", "saki_uneasy.png");
+            MessageWindow.Show("桜井 蒔", "いいのよ。あんな姿から解放されて、叔母もきっと喜んでるわ。", "maki_normal.png");
+            MessageWindow.Show("なんだか、複雑な気持ちだ。");
+            GameData.Phase = 4;
+            tag = "Move,Reset";
+            return tag;
+        }
+    }
+}
