@@ -103,6 +103,18 @@ namespace Kioku {
 		private float y1;
 		private static System.Collections.ArrayList arraylist;
 		
+		/// <summary>
+		/// 中央に表示される、色付けなしの画像を作成します。
+		/// </summary>
+		public Picture() {
+			x = y = 0.5f;
+			width = 1;
+			alpha = red = green = blue = 255;
+			pictureformat = DirectX.OpaqueFormat;
+			font = Window.NormalFont;
+			fadestopwatch = new Stopwatch();
+			movestopwatch = new Stopwatch();
+		}
 		
 		/// <summary>
 		/// 画像を描画します。
