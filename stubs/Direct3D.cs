@@ -72,9 +72,10 @@ namespace Microsoft.DirectX.Direct3D {
 			using (Bitmap source = Decode(stream)) {
 				if (width == 0) width = source.Width;
 				if (height == 0) height = source.Height;
-				Bitmap image = new Bitmap(width, height,
-					format == Format.A8R8G8B8 ? PixelFormat.Format32bppArgb : PixelFormat.Format24bppRgb);
+				Bitmap image = new Bitmap(width, height, PixelFormat.Format32bppArgb);
 				using (Graphics g = Graphics.FromImage(image)) {
+					// 透過なしのフォーマットなら、透明な所は黒になる
+					if (format != Format.A8R8G8B8) g.Clear(Color.Black);
 					g.InterpolationMode = InterpolationMode.NearestNeighbor;
 					g.DrawImage(source, new Rectangle(0, 0, width, height), 0, 0, source.Width, source.Height, GraphicsUnit.Pixel);
 				}
@@ -122,7 +123,6 @@ namespace Microsoft.DirectX.Direct3D {
 		public void Draw(Texture texture, Rectangle source, Vector2 scaling, Vector2 rotationCenter,
 			float rotation, Vector2 translation, Color color) {
 			using (ImageAttributes attributes = new ImageAttributes()) {
-				attributes.SetWrapMode(WrapMode.TileFlipXY);
 				attributes.SetColorMatrix(new ColorMatrix(new float[][] {
 					new float[] { color.R / 255f, 0, 0, 0, 0 },
 					new float[] { 0, color.G / 255f, 0, 0, 0 },
@@ -131,8 +131,11 @@ namespace Microsoft.DirectX.Direct3D {
 					new float[] { 0, 0, 0, 0, 1 } }));
 				Rectangle destination = new Rectangle((int)translation.X, (int)translation.Y,
 					(int)(source.Width * scaling.X), (int)(source.Height * scaling.Y));
-				graphics.DrawImage(texture.image, destination, source.X, source.Y, source.Width, source.Height,
-					GraphicsUnit.Pixel, attributes);
+				// GDI+は画像の縁を外側と混ぜるので、テクセルの中心より外は読まない
+				float insetx = Math.Min(0.5f, source.Width / 2f - 0.01f);
+				float insety = Math.Min(0.5f, source.Height / 2f - 0.01f);
+				graphics.DrawImage(texture.image, destination, source.X + insetx, source.Y + insety,
+					source.Width - 2 * insetx, source.Height - 2 * insety, GraphicsUnit.Pixel, attributes);
 			}
 		}
 

@@ -46,7 +46,7 @@ namespace Kioku.Tests {
 			};
 			info.EnvironmentVariables["MONO_IOMAP"] = "all";
 			info.EnvironmentVariables["TMPDIR"] = Temp;
-			info.EnvironmentVariables["HOME"] = Folder;
+			info.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(Folder, "registry");
 			process = Process.Start(info);
 		}
 
@@ -74,7 +74,7 @@ namespace Kioku.Tests {
 			return new[] { scene, amado, 1, phase, tansu, step, 0, salt, 1, cleared, hard };
 		}
 
-		static string Run(string file, string arguments) {
+		public static string Run(string file, string arguments) {
 			var info = new ProcessStartInfo(file, arguments) { UseShellExecute = false, RedirectStandardOutput = true };
 			using (Process p = Process.Start(info)) {
 				string output = p.StandardOutput.ReadToEnd();
@@ -85,18 +85,21 @@ namespace Kioku.Tests {
 
 		/// <summary>Waits for the game's window and reads where its client area lies.</summary>
 		public void WaitWindow() {
-			Until(() => {
-				foreach (string id in Run("xdotool", "search --name .").Split('\n').Where(s => s != "")) {
-					if (Run("xdotool", "getwindowname " + id).Trim() != Title) continue;
-					string[] geometry = Run("xdotool", "getwindowgeometry --shell " + id).Split('\n');
-					Func<string, int> get = key => int.Parse(geometry.First(l => l.StartsWith(key + "=")).Substring(key.Length + 1));
-					if (get("WIDTH") < 100) continue;
-					window = id;
-					client = new Rectangle(get("X"), get("Y"), get("WIDTH"), get("HEIGHT"));
-					return true;
-				}
-				return false;
-			}, "the window " + Title);
+			Until(() => (window = Find(Title, out client)) != null, "the window " + Title);
+		}
+
+		/// <summary>The X window with that name, and its client area.</summary>
+		public static string Find(string title, out Rectangle area) {
+			area = Rectangle.Empty;
+			foreach (string id in Run("xdotool", "search --name .").Split('\n').Where(s => s != "")) {
+				if (Run("xdotool", "getwindowname " + id).Trim() != title) continue;
+				string[] geometry = Run("xdotool", "getwindowgeometry --shell " + id).Split('\n');
+				Func<string, int> get = key => int.Parse(geometry.First(l => l.StartsWith(key + "=")).Substring(key.Length + 1));
+				if (get("WIDTH") < 100) continue;
+				area = new Rectangle(get("X"), get("Y"), get("WIDTH"), get("HEIGHT"));
+				return id;
+			}
+			return null;
 		}
 
 		public void Move(float x, float y) {
@@ -143,7 +146,7 @@ namespace Kioku.Tests {
 		/// <summary>Hovers (x, y) and tells whether a click point's label pops up there.</summary>
 		public bool LabelAt(float x, float y) {
 			Move(x, y);
-			return Until(() => Any(x - 0.09f, y, 0.01f, 0.01f, Light), null, 3);
+			return Until(() => Any(x - 0.09f, y, 0.01f, 0.01f, Light) || Any(x + 0.09f, y, 0.01f, 0.01f, Light), null, 1);
 		}
 
 		/// <summary>Clicks through messages, with the mouse at (x, y), until done() holds.</summary>
@@ -165,22 +168,71 @@ namespace Kioku.Tests {
 
 		public bool Exited(int seconds = 30) { return process.WaitForExit(seconds * 1000); }
 
-		/// <summary>Skips the opening and waits for the title menu.</summary>
+		/// <summary>True when two frames in a row are the same: no fade runs, the scene waits for the mouse.</summary>
+		public bool Steady() {
+			using (Bitmap a = Capture())
+			using (Bitmap b = Capture()) {
+				for (int y = 0; y < a.Height; y += 8)
+					for (int x = 0; x < a.Width; x += 8)
+						if (a.GetPixel(x, y) != b.GetPixel(x, y)) return false;
+			}
+			return true;
+		}
+
+		/// <summary>Waits for the state, with its fades over.</summary>
+		public void Await(Func<bool> state, string what, int seconds = 60) {
+			Until(() => state() && Steady(), what, seconds);
+		}
+
+		/// <summary>Waits through the opening for the title menu.</summary>
 		public void ToTitle() {
 			WaitWindow();
-			Until(() => MenuAt(0.91f), "the title menu", 90);
+			Await(() => MenuAt(0.91f), "the title menu", 90);
 		}
 
 		/// <summary>Opens the pause menu, saves, and returns what was saved.</summary>
 		public int[] PauseAndSave() {
 			Click(0.1f, 0.2f, 3);
-			Until(() => MenuAt(0.54f), "the pause menu");
+			Await(() => MenuAt(0.54f), "the pause menu");
+			return SaveFromPause();
+		}
+
+		/// <summary>Saves from the pause menu and returns what was saved.</summary>
+		public int[] SaveFromPause() {
 			File.Delete(SavePath);
 			ClickUntil(0.5f, 0.54f, MessageShown, "the question to save");
 			ClickUntil(0.83f, 0.75f, () => File.Exists(SavePath), "the save", 30);
 			Until(MessageShown, "the confirmation");
 			ClickUntil(0.5f, 0.1f, () => !MessageShown(), "the pause menu again");
+			Await(() => MenuAt(0.54f), "the pause menu again");
 			return ReadSave();
+		}
+
+		/// <summary>The blue veil over the screen while a ghost battle runs.</summary>
+		public bool Battle() { return Any(0.01f, 0.02f, 0.01f, 0.01f, c => c.B > c.R + 20); }
+
+		/// <summary>Slashes at every ghost that comes within reach until the battle ends.</summary>
+		public void Fight() {
+			Until(Battle, "the battle");
+			Until(() => {
+				using (Bitmap b = Capture()) {
+					Rectangle ghost = Box(b, Light);
+					if (ghost.Height > b.Height / 2) Click((ghost.X + ghost.Width / 2f) / b.Width, (ghost.Y + ghost.Height / 2f) / b.Height);
+				}
+				return !Battle();
+			}, "the end of the battle", 300);
+		}
+
+		/// <summary>The bounding box of the pixels that match, looked at every fourth pixel.</summary>
+		public static Rectangle Box(Bitmap b, Func<Color, bool> match) {
+			int left = b.Width, top = b.Height, right = -1, bottom = -1;
+			for (int y = 0; y < b.Height; y += 4)
+				for (int x = 0; x < b.Width; x += 4)
+					if (match(b.GetPixel(x, y))) {
+						left = Math.Min(left, x); right = Math.Max(right, x);
+						top = Math.Min(top, y); bottom = Math.Max(bottom, y);
+					}
+			return right < 0 ? Rectangle.Empty : Rectangle.FromLTRB(left, top, right, bottom);
 		}
 
 		/// <summary>Sends the window manager's close request, as the window's close button does.</summary>
