@@ -75,7 +75,7 @@ namespace Kioku.Tests {
 		}
 
 		public static string Run(string file, string arguments) {
-			var info = new ProcessStartInfo(file, arguments) { UseShellExecute = false, RedirectStandardOutput = true };
+			var info = new ProcessStartInfo(file, arguments) { UseShellExecute = false, RedirectStandardOutput = true, StandardOutputEncoding = System.Text.Encoding.UTF8 };
 			using (Process p = Process.Start(info)) {
 				string output = p.StandardOutput.ReadToEnd();
 				p.WaitForExit();
@@ -111,15 +111,24 @@ namespace Kioku.Tests {
 			Run("xdotool", "click " + button);
 		}
 
+		/// <summary>What the window shows now.</summary>
 		public Bitmap Capture() {
-			var info = new ProcessStartInfo("import", "-silent -window " + window + " bmp:-") { UseShellExecute = false, RedirectStandardOutput = true };
-			using (Process p = Process.Start(info)) {
-				var ms = new MemoryStream();
-				p.StandardOutput.BaseStream.CopyTo(ms);
-				p.WaitForExit();
-				ms.Position = 0;
-				return new Bitmap(ms);
+			IntPtr display = XOpenDisplay(null);
+			IntPtr image = XGetImage(display, (IntPtr)long.Parse(window), 0, 0, (uint)client.Width, (uint)client.Height, ~0UL, 2);
+			var bitmap = new Bitmap(client.Width, client.Height, System.Drawing.Imaging.PixelFormat.Format32bppRgb);
+			var bits = bitmap.LockBits(new Rectangle(Point.Empty, bitmap.Size), System.Drawing.Imaging.ImageLockMode.WriteOnly, bitmap.PixelFormat);
+			IntPtr data = Marshal.ReadIntPtr(image, 16);
+			int stride = Marshal.ReadInt32(image, 44);
+			var row = new byte[client.Width * 4];
+			for (int y = 0; y < client.Height; y++) {
+				Marshal.Copy(data + y * stride, row, 0, row.Length);
+				Marshal.Copy(row, 0, bits.Scan0 + y * bits.Stride, row.Length);
 			}
+			bitmap.UnlockBits(bits);
+			XFree(data);
+			XFree(image);
+			XCloseDisplay(display);
+			return bitmap;
 		}
 
 		/// <summary>True when some pixel of the box centred on (x, y) matches.</summary>
@@ -148,6 +157,9 @@ namespace Kioku.Tests {
 			Move(x, y);
 			return Until(() => Any(x - 0.09f, y, 0.01f, 0.01f, Light) || Any(x + 0.09f, y, 0.01f, 0.01f, Light), null, 1);
 		}
+
+		/// <summary>The scene waits for the mouse with no message up, and (x, y) has a click point.</summary>
+		public bool Idle(float x, float y) { return !MessageShown() && LabelAt(x, y) && Steady(); }
 
 		/// <summary>Clicks through messages, with the mouse at (x, y), until done() holds.</summary>
 		public void ClickUntil(float x, float y, Func<bool> done, string what, int seconds = 120) {
@@ -190,6 +202,11 @@ namespace Kioku.Tests {
 			Await(() => MenuAt(0.91f), "the title menu", 90);
 		}
 
+		/// <summary>Clicks "Load game" on the title menu and waits for the menu to fade out.</summary>
+		public void Load() {
+			ClickUntil(0.5f, 0.77f, () => !Any(0.5f, 0.7f, 0.3f, 0.3f, Light), "the saved game");
+		}
+
 		/// <summary>Opens the pause menu, saves, and returns what was saved.</summary>
 		public int[] PauseAndSave() {
 			Click(0.1f, 0.2f, 3);
@@ -200,12 +217,19 @@ namespace Kioku.Tests {
 		/// <summary>Saves from the pause menu and returns what was saved.</summary>
 		public int[] SaveFromPause() {
 			File.Delete(SavePath);
-			ClickUntil(0.5f, 0.54f, MessageShown, "the question to save");
-			ClickUntil(0.83f, 0.75f, () => File.Exists(SavePath), "the save", 30);
-			Until(MessageShown, "the confirmation");
-			ClickUntil(0.5f, 0.1f, () => !MessageShown(), "the pause menu again");
+			Click(0.5f, 0.54f);
+			Await(MessageShown, "the question to save");
+			Answer(0.83f, 0.75f);
+			Until(() => File.Exists(SavePath), "the save");
+			Await(MessageShown, "the confirmation");
+			Answer(0.5f, 0.1f);
 			Await(() => MenuAt(0.54f), "the pause menu again");
 			return ReadSave();
+		}
+
+		/// <summary>Clicks (x, y) until the message or question that waits there goes.</summary>
+		public void Answer(float x, float y) {
+			ClickUntil(x, y, () => !(MessageShown() && Steady()), "the answer");
 		}
 
 		/// <summary>The blue veil over the screen while a ghost battle runs.</summary>
@@ -256,6 +280,8 @@ namespace Kioku.Tests {
 		[DllImport("libX11.so.6")] static extern IntPtr XInternAtom(IntPtr display, string name, bool onlyIfExists);
 		[DllImport("libX11.so.6")] static extern int XSendEvent(IntPtr display, IntPtr window, bool propagate, IntPtr mask, ref XClientMessageEvent e);
 		[DllImport("libX11.so.6")] static extern int XCloseDisplay(IntPtr display);
+		[DllImport("libX11.so.6")] static extern IntPtr XGetImage(IntPtr display, IntPtr window, int x, int y, uint width, uint height, ulong planes, int format);
+		[DllImport("libX11.so.6")] static extern int XFree(IntPtr data);
 
 		public void Dispose() {
 			if (!process.HasExited) process.Kill();

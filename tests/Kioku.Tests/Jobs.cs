@@ -21,8 +21,7 @@ namespace Kioku.Tests {
 			using (var game = new Game(program, firstplay: null)) {
 				game.WaitWindow();
 				game.ClickUntil(0.5f, 0.3f, () => game.MenuAt(0.91f) && !game.MessageShown(), "the title menu");
-				game.Click(0.5f, 0.91f);
-				Assert.True(game.Exited());
+				game.ClickUntil(0.5f, 0.91f, () => game.Exited(0), "the end");
 				Assert.False(Directory.Exists(game.Extracted));
 				byte[] settings = File.ReadAllBytes(Path.Combine(game.Folder, "Data", "System.sav"));
 				Assert.Equal(0, settings[9]);
@@ -33,10 +32,10 @@ namespace Kioku.Tests {
 		public void NewGameGoesThroughTheIntroIntoTheHouse(string program) {
 			using (var game = new Game(program)) {
 				game.ToTitle();
-				game.Click(0.5f, 0.63f);
+				game.ClickUntil(0.5f, 0.63f, () => !game.MenuAt(0.91f), "the new game");
 				game.Until(game.MessageShown, "the narration");
 				// the front door's click point stands at (0.4, 0.7); the hall's "go ahead" at (0.5, 0.4)
-				game.ClickUntil(0.4f, 0.7f, () => !game.MessageShown() && game.LabelAt(0.5f, 0.4f), "the hall", 240);
+				game.ClickUntil(0.4f, 0.7f, () => game.Idle(0.5f, 0.4f), "the hall", 240);
 				int[] saved = game.PauseAndSave();
 				Assert.Equal(19, saved[0]);
 				Assert.Equal(0, saved[3]);
@@ -48,7 +47,7 @@ namespace Kioku.Tests {
 			int[] save = Game.Save(scene: 22, phase: 4, tansu: 1);
 			using (var game = new Game(program, save)) {
 				game.ToTitle();
-				game.Click(0.5f, 0.77f);
+				game.Load();
 				// the kitchen's sink
 				game.Until(() => game.LabelAt(0.65f, 0.6f), "the kitchen");
 				Assert.Equal(save, game.PauseAndSave());
@@ -59,14 +58,14 @@ namespace Kioku.Tests {
 		public void ExploringMovesCountsStepsAndTriesTheShutters(string program) {
 			using (var game = new Game(program, Game.Save(scene: 1, phase: 1))) {
 				game.ToTitle();
-				game.Click(0.5f, 0.77f);
+				game.Load();
 				game.Until(() => game.LabelAt(0.5f, 0.95f), "the corridor");
 				game.Click(0.5f, 0.97f);
 				game.Until(() => game.LabelAt(0.03f, 0.5f), "the other side");
 				// the shutters, then their message
 				game.Click(0.78f, 0.4f);
 				game.Until(game.MessageShown, "the shutters' message");
-				game.ClickUntil(0.5f, 0.2f, () => !game.MessageShown() && game.LabelAt(0.78f, 0.4f), "the corridor again");
+				game.ClickUntil(0.5f, 0.2f, () => game.Idle(0.78f, 0.4f), "the corridor again");
 				int[] saved = game.PauseAndSave();
 				Assert.Equal(2, saved[0]);
 				Assert.Equal(1, saved[5]);
@@ -78,7 +77,7 @@ namespace Kioku.Tests {
 		public void PauseMenuShowsTheMapSavesAndGoesBack(string program) {
 			using (var game = new Game(program, Game.Save(scene: 19, phase: 3))) {
 				game.ToTitle();
-				game.Click(0.5f, 0.77f);
+				game.Load();
 				game.Until(() => game.LabelAt(0.5f, 0.4f), "the hall");
 				game.Click(0.1f, 0.2f, 3);
 				game.Await(() => game.MenuAt(0.42f), "the pause menu");
@@ -97,11 +96,11 @@ namespace Kioku.Tests {
 		public void TakingTheSwordMovesTheStoryOn(string program) {
 			using (var game = new Game(program, Game.Save(scene: 29, phase: 0, step: 5))) {
 				game.ToTitle();
-				game.Click(0.5f, 0.77f);
+				game.Load();
 				game.Until(() => game.LabelAt(0.97f, 0.5f), "the tokonoma room");
 				game.Click(0.72f, 0.88f);
 				game.Until(game.MessageShown, "the sword's messages");
-				game.ClickUntil(0.72f, 0.88f, () => !game.MessageShown() && game.LabelAt(0.97f, 0.5f), "the room again");
+				game.ClickUntil(0.72f, 0.88f, () => game.Idle(0.97f, 0.5f), "the room again");
 				int[] saved = game.PauseAndSave();
 				Assert.Equal(1, saved[3]);
 				Assert.Equal(0, saved[5]);
@@ -112,13 +111,13 @@ namespace Kioku.Tests {
 		public void WinningTheFirstBattleMovesTheStoryOn(string program) {
 			using (var game = new Game(program, Game.Save(scene: 14, phase: 2))) {
 				game.ToTitle();
-				game.Click(0.5f, 0.77f);
+				game.Load();
 				game.Until(() => game.LabelAt(0.5f, 0.95f), "the corridor");
 				game.Click(0.5f, 0.97f);
 				game.Until(game.MessageShown, "the warning");
 				game.ClickUntil(0.5f, 0.3f, game.Battle, "the battle");
 				game.Fight();
-				game.ClickUntil(0.5f, 0.3f, () => !game.MessageShown() && game.LabelAt(0.5f, 0.95f), "the corridor again");
+				game.ClickUntil(0.5f, 0.3f, () => game.Idle(0.5f, 0.95f), "the corridor again");
 				Assert.Equal(3, game.PauseAndSave()[3]);
 			}
 		}
@@ -127,9 +126,9 @@ namespace Kioku.Tests {
 		public void TheEndingRollsTheCreditsAndSavesTheClearStatus(string program) {
 			using (var game = new Game(program, Game.Save(scene: 23, phase: 24))) {
 				game.ToTitle();
-				game.Click(0.5f, 0.77f);
-				game.Until(game.MessageShown, "the question before the credits");
-				game.ClickUntil(0.83f, 0.75f, () => !game.MessageShown(), "the answer");
+				game.ClickUntil(0.5f, 0.77f, game.MessageShown, "the question before the credits");
+				game.Await(game.MessageShown, "the question before the credits");
+				game.Answer(0.83f, 0.75f);
 				game.ClickUntil(0.5f, 0.3f, () => new FileInfo(game.SavePath).Length == 44 && game.ReadSave()[9] == 1, "the save after the credits", 600);
 				game.ClickUntil(0.5f, 0.3f, () => game.MenuAt(0.91f), "the title menu");
 			}

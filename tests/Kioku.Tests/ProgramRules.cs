@@ -40,15 +40,14 @@ namespace Kioku.Tests {
 		/// <summary>Answers No to every question of a new game, and counts them.</summary>
 		static int Questions(Game game) {
 			game.Await(() => game.MenuAt(0.91f), "the title menu");
-			game.Click(0.5f, 0.63f);
-			game.Until(() => !game.MenuAt(0.91f), "the new game");
+			game.ClickUntil(0.5f, 0.63f, () => !game.MenuAt(0.91f), "the new game");
 			int questions = 0;
 			while (true) {
-				game.Until(() => game.MessageShown() || game.MenuAt(0.91f), "a question or the title menu");
+				game.Await(() => game.MessageShown() || game.MenuAt(0.91f), "a question or the title menu");
 				if (!game.MessageShown()) return questions;
 				if (!game.Any(0.83f, 0.85f, 0.04f, 0.04f, Game.White)) return -1;
 				questions++;
-				game.ClickUntil(0.83f, 0.85f, () => !game.MessageShown(), "the answer");
+				game.Answer(0.83f, 0.85f);
 			}
 		}
 
@@ -70,7 +69,7 @@ namespace Kioku.Tests {
 		public void LosingABattleReturnsToTheTitle(string program) {
 			using (var game = new Game(program, Game.Save(scene: 1, phase: 12))) {
 				game.ToTitle();
-				game.Click(0.5f, 0.77f);
+				game.Load();
 				game.Until(game.Battle, "the battle");
 				game.Until(() => game.MenuAt(0.91f), "the title menu", 180);
 			}
@@ -80,7 +79,7 @@ namespace Kioku.Tests {
 		public void ThePadlockOpensWithTheScrollsNumber(string program) {
 			using (var game = new Game(program, Game.Save(scene: 22, phase: 6))) {
 				game.ToTitle();
-				game.Click(0.5f, 0.77f);
+				game.Load();
 				game.Until(() => game.LabelAt(0.62f, 0.4f), "the kitchen's cupboard");
 				game.Click(0.62f, 0.4f);
 				game.Until(() => game.LabelAt(0.78f, 0.2f), "the padlock");
@@ -120,7 +119,7 @@ namespace Kioku.Tests {
 				File.WriteAllText(Path.Combine(key, "values.xml"),
 					"<values><value name=\"\" type=\"string\">&quot;" + browser + "&quot; %1</value></values>");
 				game.ToTitle();
-				game.Click(0.095f, 0.9f);
+				game.ClickUntil(0.095f, 0.9f, game.MessageShown, "the question");
 				game.ClickUntil(0.83f, 0.75f, () => File.Exists(opened), "the browser");
 				Assert.Contains(game.English ? "http://games.example/" : "http://rennetia.example/", File.ReadAllText(opened));
 			}
@@ -130,10 +129,12 @@ namespace Kioku.Tests {
 		public void TheSiteCornerLogsTheFailureWhenNoBrowserIsRegistered(string program) {
 			using (var game = new Game(program)) {
 				game.ToTitle();
-				game.Click(0.095f, 0.9f);
+				game.ClickUntil(0.095f, 0.9f, game.MessageShown, "the question");
 				string log = Path.Combine(game.Folder, "Data", "Log.txt");
-				game.ClickUntil(0.83f, 0.75f, () => File.Exists(log), "the log");
-				game.Until(game.MessageShown, "the failure message");
+				game.Await(game.MessageShown, "the question");
+				game.Answer(0.83f, 0.75f);
+				game.Until(() => File.Exists(log), "the log");
+				game.Await(game.MessageShown, "the failure message");
 				Assert.Contains("Exception", File.ReadAllText(log));
 			}
 		}
@@ -142,13 +143,13 @@ namespace Kioku.Tests {
 		public void BackToTheTitleAsksOnlyWhenTheGameIsNotSaved(string program) {
 			using (var game = new Game(program, Game.Save(scene: 19, phase: 3))) {
 				game.ToTitle();
-				game.Click(0.5f, 0.77f);
+				game.Load();
 				game.Until(() => game.LabelAt(0.5f, 0.4f), "the hall");
 				game.Click(0.1f, 0.2f, 3);
 				game.Await(() => game.MenuAt(0.66f), "the pause menu");
 				game.Click(0.5f, 0.66f);
-				game.Until(game.MessageShown, "the question");
-				game.ClickUntil(0.83f, 0.85f, () => !game.MessageShown(), "the answer");
+				game.Await(game.MessageShown, "the question");
+				game.Answer(0.83f, 0.85f);
 				game.Await(() => game.MenuAt(0.66f), "the pause menu again");
 				game.SaveFromPause();
 				game.Click(0.5f, 0.66f);
@@ -184,7 +185,7 @@ namespace Kioku.Tests {
 		public void TheNumeronLockCountsEatsAndBites(string program) {
 			using (var game = new Game(program, Game.Save(scene: 40, phase: 19))) {
 				game.ToTitle();
-				game.Click(0.5f, 0.77f);
+				game.Load();
 				game.Until(() => game.LabelAt(0.62f, 0.62f), "the gadget");
 				game.Click(0.62f, 0.62f);
 				game.Until(() => game.LabelAt(0.85f, 0.75f), "the lock");
@@ -207,7 +208,7 @@ namespace Kioku.Tests {
 					for (int i = 0; i < answer[dial]; i++) Turn(game, dials[dial]);
 				game.Click(0.85f, 0.75f);
 				game.Until(game.MessageShown, "what the lock kept");
-				game.ClickUntil(0.5f, 0.1f, () => !game.MessageShown() && game.LabelAt(0.62f, 0.62f), "the room again");
+				game.ClickUntil(0.5f, 0.1f, () => game.Idle(0.5f, 0.95f), "the room again");
 				Assert.Equal(20, game.PauseAndSave()[3]);
 			}
 		}

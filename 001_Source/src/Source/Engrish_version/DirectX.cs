@@ -33,11 +33,10 @@ namespace Kioku {
 		/// <param name="windowed">ウィンドウモード。</param>
 		public static void Check(ref Size size, ref bool windowed) {
 			Rectangle area = Screen.PrimaryScreen.WorkingArea;
-			if (size.Width > area.Width || size.Height > area.Height) {
+			if (windowed && (size.Width > area.Width || size.Height > area.Height)) {
 				// 4:3のまま画面に収める
 				int height = System.Math.Min(area.Height, area.Width*3/4)*9/10;
 				size = new Size(height*4/3, height);
-				windowed = true;
 			}
 		}
 
