@@ -183,11 +183,13 @@ namespace Kioku.Tests {
 		/// <summary>True when two frames in a row are the same: no fade runs, the scene waits for the mouse.</summary>
 		public bool Steady() {
 			using (Bitmap a = Capture())
-			using (Bitmap b = Capture()) {
-				for (int y = 0; y < a.Height; y += 8)
-					for (int x = 0; x < a.Width; x += 8)
-						if (a.GetPixel(x, y) != b.GetPixel(x, y)) return false;
-			}
+			using (Bitmap b = Capture()) return Same(a, b);
+		}
+
+		static bool Same(Bitmap a, Bitmap b) {
+			for (int y = 0; y < a.Height; y += 8)
+				for (int x = 0; x < a.Width; x += 8)
+					if (a.GetPixel(x, y) != b.GetPixel(x, y)) return false;
 			return true;
 		}
 
@@ -227,9 +229,10 @@ namespace Kioku.Tests {
 			return ReadSave();
 		}
 
-		/// <summary>Clicks (x, y) until the message or question that waits there goes.</summary>
+		/// <summary>Clicks (x, y) until the message or question that waits there starts to go.</summary>
 		public void Answer(float x, float y) {
-			ClickUntil(x, y, () => !(MessageShown() && Steady()), "the answer");
+			using (Bitmap before = Capture())
+				ClickUntil(x, y, () => { using (Bitmap now = Capture()) return !Same(before, now); }, "the answer");
 		}
 
 		/// <summary>The blue veil over the screen while a ghost battle runs.</summary>
