@@ -159,7 +159,7 @@ namespace Kioku.Tests {
 		}
 
 		/// <summary>The scene waits for the mouse with no message up, and (x, y) has a click point.</summary>
-		public bool Idle(float x, float y) { return !MessageShown() && LabelAt(x, y) && Steady(); }
+		public bool Idle(float x, float y) { return LabelAt(x, y) && Steady() && !MessageShown(); }
 
 		/// <summary>Clicks through messages, with the mouse at (x, y), until done() holds.</summary>
 		public void ClickUntil(float x, float y, Func<bool> done, string what, int seconds = 120) {
@@ -180,10 +180,12 @@ namespace Kioku.Tests {
 
 		public bool Exited(int seconds = 30) { return process.WaitForExit(seconds * 1000); }
 
-		/// <summary>True when two frames in a row are the same: no fade runs, the scene waits for the mouse.</summary>
+		/// <summary>True when two frames a tenth of a second apart are the same: no fade runs, the scene waits for the mouse.</summary>
 		public bool Steady() {
-			using (Bitmap a = Capture())
-			using (Bitmap b = Capture()) return Same(a, b);
+			using (Bitmap a = Capture()) {
+				Thread.Sleep(100);
+				using (Bitmap b = Capture()) return Same(a, b);
+			}
 		}
 
 		static bool Same(Bitmap a, Bitmap b) {

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Xunit;
 
 namespace Kioku.Tests {
@@ -86,10 +85,7 @@ namespace Kioku.Tests {
 				float[] dials = { 0.45f, 0.56f, 0.67f, 0.78f };
 				int[] number = { 4, 9, 8, 9 };
 				for (int dial = 0; dial < 4; dial++)
-					for (int i = 0; i < number[dial]; i++) {
-						game.Click(0.78f, dials[dial]);
-						Thread.Sleep(200);
-					}
+					for (int i = 0; i < number[dial]; i++) Turn(game, 0.78f, dials[dial]);
 				game.Click(0.78f, 0.2f);
 				// the cupboard opens on the kitchen's ghost
 				game.Until(game.MessageShown, "the cupboard's messages");
@@ -167,14 +163,14 @@ namespace Kioku.Tests {
 			}
 		}
 
-		static void Turn(Game game, float dial) {
-			Color[] before = Digit(game, dial, 0.74f);
-			game.Click(dial, 0.74f);
+		static void Turn(Game game, float x, float y) {
+			Color[] before = Digit(game, x, y);
+			game.Click(x, y);
 			game.Move(0.5f, 0.1f);
 			Color[] last = before;
 			// turned, and the same in two frames: the label under the mouse is gone
 			game.Until(() => {
-				Color[] now = Digit(game, dial, 0.74f);
+				Color[] now = Digit(game, x, y);
 				bool turned = !now.SequenceEqual(before) && now.SequenceEqual(last);
 				last = now;
 				return turned;
@@ -197,7 +193,7 @@ namespace Kioku.Tests {
 					int eats = 0, bites = 0;
 					// with the other dials at 0, a dial's number is one eat where it belongs, one bite where another one does
 					for (int number = 1; number <= 10; number++) {
-						Turn(game, dials[dial]);
+						Turn(game, dials[dial], 0.74f);
 						if (!Digit(game, 0.41f, 0.52f).SequenceEqual(noeat)) { eats++; answer[dial] = number; }
 						if (!Digit(game, 0.7f, 0.52f).SequenceEqual(nobite)) bites++;
 					}
@@ -205,7 +201,7 @@ namespace Kioku.Tests {
 					Assert.Equal(3, bites);
 				}
 				for (int dial = 0; dial < 4; dial++)
-					for (int i = 0; i < answer[dial]; i++) Turn(game, dials[dial]);
+					for (int i = 0; i < answer[dial]; i++) Turn(game, dials[dial], 0.74f);
 				game.Click(0.85f, 0.75f);
 				game.Until(game.MessageShown, "what the lock kept");
 				game.ClickUntil(0.5f, 0.1f, () => game.Idle(0.5f, 0.95f), "the room again");
