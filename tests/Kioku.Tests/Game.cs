@@ -170,8 +170,9 @@ namespace Kioku.Tests {
 		public bool Until(Func<bool> condition, string what, int seconds = 60) {
 			var watch = Stopwatch.StartNew();
 			while (watch.Elapsed.TotalSeconds < seconds) {
+				bool ended = process.HasExited;
 				if (condition()) return true;
-				if (process.HasExited && what != null) throw new Exception("the game ended while waiting for " + what);
+				if (ended && what != null) throw new Exception("the game ended while waiting for " + what);
 				Thread.Sleep(100);
 			}
 			if (what != null) throw new TimeoutException("waited for " + what);
