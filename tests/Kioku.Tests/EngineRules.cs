@@ -93,6 +93,28 @@ namespace Kioku.Tests {
 		}
 
 		[Fact]
+		public void AFinishedMoveOrFadeEndsOnItsTarget() {
+			engine.Window();
+			engine.Run(() => {
+				object picture = NewPicture();
+				Type type = picture.GetType();
+				type.GetMethod("Reset").Invoke(picture, new object[] { "Red" });
+				// Sou's move, and the pause menu's veil, with a frame drawn well past their period
+				type.GetMethod("Move").Invoke(picture, new object[] { 0.6f, 0.43f, 20u });
+				type.GetMethod("FadeIn", new[] { typeof(uint), typeof(int) }).Invoke(picture, new object[] { 20u, 128 });
+				System.Threading.Thread.Sleep(60);
+				object sprite = engine.Get("DirectX", "Sprite");
+				sprite.GetType().GetMethod("Begin").Invoke(sprite, null);
+				type.GetMethod("Draw").Invoke(picture, null);
+				sprite.GetType().GetMethod("End").Invoke(sprite, null);
+				Assert.Equal(0.6f, (float)type.GetField("x").GetValue(picture));
+				Assert.Equal(0.43f, (float)type.GetField("y").GetValue(picture));
+				Assert.Equal(128, (int)type.GetField("alpha").GetValue(picture));
+				return 0;
+			});
+		}
+
+		[Fact]
 		public void AMissingNameFallsBackToAColourOrAText() {
 			engine.Window();
 			Assert.ThrowsAny<Exception>(() => engine.Call("StreamManager", "Get", "missing.png"));

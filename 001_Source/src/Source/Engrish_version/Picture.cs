@@ -127,7 +127,7 @@ namespace Kioku {
 						
 						fadestopwatch.Split();
 						alpha = (int)((double)alpha0*fadestopwatch.Milliseconds/fadeperiod);
-						if (alpha > 255) alpha = 255;
+						if (alpha > alpha0) alpha = alpha0;
 						if (fadestopwatch.Milliseconds > fadeperiod) faedstate = FadeState.Normal;
 						
 						break;
@@ -148,7 +148,11 @@ namespace Kioku {
 						movestopwatch.Split();
 						x = x0+(x1-x0)*movestopwatch.Milliseconds/moveperiod;
 						y = y0+(y1-y0)*movestopwatch.Milliseconds/moveperiod;
-						if (movestopwatch.Milliseconds > moveperiod) movestate = MoveState.Normal;
+						if (movestopwatch.Milliseconds > moveperiod) {
+							x = x1;
+							y = y1;
+							movestate = MoveState.Normal;
+						}
 						
 						break;
 				}
