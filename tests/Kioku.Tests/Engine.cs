@@ -8,8 +8,8 @@ namespace Kioku.Tests {
 	/// <summary>A program's assembly loaded into the test process, its classes reached by name.
 	/// Window and Mouse work run on one thread of their own, as the game's own loop does.</summary>
 	sealed class Engine {
-		public static readonly Engine Japanese = new Engine("002_Scene", "Kioku.exe");
-		public static readonly Engine English = new Engine("001_Source", "KiokuEnglish.exe");
+		public static readonly Engine Japanese = new Engine("Kioku", "Kioku.exe");
+		public static readonly Engine English = new Engine("KiokuEnglish", "KiokuEnglish.exe");
 		public static Engine Of(string program) { return program == "en" ? English : Japanese; }
 
 		public readonly Assembly Assembly;

@@ -26,7 +26,7 @@ namespace Kioku.Tests {
 		public Game(string program, int[] save = null, bool? firstplay = false) {
 			English = program == "en";
 			string configuration = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory).Parent.Name;
-			string output = Path.Combine(Root, English ? "001_Source" : "002_Scene", "bin", configuration, "net48");
+			string output = Path.Combine(Root, English ? "KiokuEnglish" : "Kioku", "bin", configuration, "net48");
 			Folder = Path.Combine(Path.GetTempPath(), "kioku-test-" + Guid.NewGuid().ToString("N"));
 			Temp = Path.Combine(Folder, "tmp");
 			Directory.CreateDirectory(Temp);
