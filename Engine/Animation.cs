@@ -29,7 +29,7 @@ namespace Kioku {
 			try {
 				if ( this.state == State.Playing ) {
 					this.stopwatch.Split();
-					this.number = (int)(this.stopwatch.Milliseconds / (this.period / this.pictures.GetLength( 0 )));
+					this.number = this.stopwatch.Milliseconds / (this.period / this.pictures.GetLength( 0 ));
 
 					if ( this.number >= this.pictures.GetLength( 0 ) ) {
 						this.state = State.Normal;

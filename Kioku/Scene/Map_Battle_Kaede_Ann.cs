@@ -25,15 +25,15 @@ namespace Kioku
             MessageWindow.Show("システム", "・左クリックで刀を振ります。\n・弱点を狙うと体力が表示されます。\n・攻撃できる距離になるとリングが青くなります。");
             if (GameData.Hard == 0)
             {
-                Ghost.Add("kaede_battle.png", (float)30, 5, Ghost.Type.Straight);
+                Ghost.Add("kaede_battle.png", 30, 5, Ghost.Type.Straight);
             }
             else if (GameData.Hard == 1)
             {
-                Ghost.Add("kaede_battle.png", (float)50, 10, Ghost.Type.Straight);
+                Ghost.Add("kaede_battle.png", 50, 10, Ghost.Type.Straight);
             }
             else if (GameData.Hard == 2)
             {
-                Ghost.Add("kaede_battle.png", (float)50, 10, Ghost.Type.Kaede_K);
+                Ghost.Add("kaede_battle.png", 50, 10, Ghost.Type.Kaede_K);
             }
             Ghost.Show();
             using (MP3 niku = new MP3("battlebgm1.mp3", true))
@@ -69,15 +69,15 @@ namespace Kioku
             MessageWindow.Show("桜井 咲", "あ…うん…何かわかる気がする。","saki_at_a_loss.png");
             if (GameData.Hard == 0)
             {
-                Ghost.Add("ann_battle.png", (float)50, 10, Ghost.Type.Straight);
+                Ghost.Add("ann_battle.png", 50, 10, Ghost.Type.Straight);
             }
             else if (GameData.Hard == 1)
             {
-                Ghost.Add("ann_battle.png", (float)50, 10, Ghost.Type.Avoid);
+                Ghost.Add("ann_battle.png", 50, 10, Ghost.Type.Avoid);
             }
             else if (GameData.Hard == 2)
             {
-                Ghost.Add("ann_battle.png", (float)50, 10, Ghost.Type.Ann_K);
+                Ghost.Add("ann_battle.png", 50, 10, Ghost.Type.Ann_K);
             }
             Ghost.Show();
             using (MP3 niku = new MP3("battlebgm1.mp3", true))

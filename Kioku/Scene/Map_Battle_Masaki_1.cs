@@ -18,15 +18,15 @@ namespace Kioku
             mp3.Stop();
             if (GameData.Hard == 0)
             {
-                Ghost.AddBoss("masaki_battle.png", (float)999, 30f, Ghost.Type.ZigZagJump);
+                Ghost.AddBoss("masaki_battle.png", 999, 30f, Ghost.Type.ZigZagJump);
             }
             else if (GameData.Hard == 1)
             {
-                Ghost.AddBoss("masaki_battle.png", (float)999, 30f, Ghost.Type.ZigZagStealth);
+                Ghost.AddBoss("masaki_battle.png", 999, 30f, Ghost.Type.ZigZagStealth);
             }
             else if (GameData.Hard == 2)
             {
-                Ghost.AddBoss("masaki_battle.png", (float)999, 30f, Ghost.Type.Masaki_K);
+                Ghost.AddBoss("masaki_battle.png", 999, 30f, Ghost.Type.Masaki_K);
             }
             Ghost.Show();
             using (MP3 niku = new MP3("battlebgm1.mp3", true))

@@ -18,15 +18,15 @@ namespace Kioku
             mp3.Stop();
             if (GameData.Hard == 0)
             {
-                Ghost.Add("moe_battle.png", (float)50, 10, Ghost.Type.Avoid);
+                Ghost.Add("moe_battle.png", 50, 10, Ghost.Type.Avoid);
             }
             else if (GameData.Hard == 1)
             {
-                Ghost.Add("moe_battle.png", (float)80, 10, Ghost.Type.ZigZag);
+                Ghost.Add("moe_battle.png", 80, 10, Ghost.Type.ZigZag);
             }
             else if (GameData.Hard == 2)
             {
-                Ghost.Add("moe_battle.png", (float)80, 10, Ghost.Type.Moe_K);
+                Ghost.Add("moe_battle.png", 80, 10, Ghost.Type.Moe_K);
             }
             Ghost.Show();
             using (MP3 niku = new MP3("battlebgm1.mp3", true))

@@ -18,15 +18,15 @@ namespace Kioku
             mp3.Stop();
             if (GameData.Hard == 0)
             {
-                Ghost.Add("shigeru_battle.png", (float)50, 15, Ghost.Type.ZigZag);
+                Ghost.Add("shigeru_battle.png", 50, 15, Ghost.Type.ZigZag);
             }
             else if (GameData.Hard == 1)
             {
-                Ghost.Add("shigeru_battle.png", (float)100, 20, Ghost.Type.ZigZagAlwaysStealth);
+                Ghost.Add("shigeru_battle.png", 100, 20, Ghost.Type.ZigZagAlwaysStealth);
             }
             else if (GameData.Hard == 2)
             {
-                Ghost.Add("shigeru_battle.png", (float)100, 20, Ghost.Type.Shigeru_K);
+                Ghost.Add("shigeru_battle.png", 100, 20, Ghost.Type.Shigeru_K);
             }
             Ghost.Show();
             using (MP3 niku = new MP3("battlebgm1.mp3", true))

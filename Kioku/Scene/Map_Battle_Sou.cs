@@ -18,15 +18,15 @@ namespace Kioku
             mp3.Stop();
             if (GameData.Hard == 0)
             {
-                Ghost.Add("sou_battle.png", (float)30, 5, Ghost.Type.JumpEasy);
+                Ghost.Add("sou_battle.png", 30, 5, Ghost.Type.JumpEasy);
             }
             else if (GameData.Hard == 1)
             {
-                Ghost.Add("sou_battle.png", (float)50, 10, Ghost.Type.Jump);
+                Ghost.Add("sou_battle.png", 50, 10, Ghost.Type.Jump);
             }
             else if (GameData.Hard == 2)
             {
-                Ghost.Add("sou_battle.png", (float)50, 10, Ghost.Type.Sou_K);
+                Ghost.Add("sou_battle.png", 50, 10, Ghost.Type.Sou_K);
             }
             Ghost.Show();
             using (MP3 niku = new MP3("battlebgm1.mp3", true))

@@ -23,15 +23,15 @@ namespace Kioku
             mp3.Stop();
             if (GameData.Hard == 0)
             {
-                Ghost.Add("yasu_battle.png", (float)100, 15, Ghost.Type.ZigZagAlwaysStealth);
+                Ghost.Add("yasu_battle.png", 100, 15, Ghost.Type.ZigZagAlwaysStealth);
             }
             else if (GameData.Hard == 1)
             {
-                Ghost.Add("yasu_battle.png", (float)150, 20, Ghost.Type.ZigZagJump);
+                Ghost.Add("yasu_battle.png", 150, 20, Ghost.Type.ZigZagJump);
             }
             else if (GameData.Hard == 2)
             {
-                Ghost.Add("yasu_battle.png", (float)150, 20, Ghost.Type.Yasu_K);
+                Ghost.Add("yasu_battle.png", 150, 20, Ghost.Type.Yasu_K);
             }
             Ghost.Show();
             using (MP3 niku = new MP3("battlebgm1.mp3", true))

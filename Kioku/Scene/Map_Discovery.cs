@@ -14,7 +14,6 @@ namespace Kioku
     {
         static string WindowGhost()
         {
-            string tag;
             using (Picture pic = new Picture())
             using (MP3 mp3 = new MP3("surprise.mp3", false))
             {
@@ -29,13 +28,11 @@ namespace Kioku
                 Wait.Run(1000);
             }
             GameData.Windowghost = 1;
-            tag = "Idle";
-            return tag;
+            return "Idle";
         }
 
         static string Meet_Sou()
         {
-            string tag;
             using (Picture pic = new Picture())
             {
                 pic.x = 0.45f;
@@ -53,13 +50,11 @@ namespace Kioku
             MessageWindow.Show("桜井 蒔", "それは蒼（そう）だね。叔母方の従兄弟。", "maki_nothing.png");
             MessageWindow.Show("桜井 咲", "こっちへ来いってことかな…。", "saki_nothing.png");
             GameData.Phase = 9;
-            tag = "Idle";
-            return tag;
+            return "Idle";
         }
 
         static string SouMessage()
         {
-            string tag;
             MessageWindow.Show("血…のようなもので「こっち」と書いてある。");
             using (Picture pic = new Picture())
             using (MP3 mp3 = new MP3("surprise.mp3", false))
@@ -83,13 +78,11 @@ namespace Kioku
                 Wait.Run(1000);
             }
             GameData.Phase = 10;
-            tag = "Move,Reset";
-            return tag;
+            return "Move,Reset";
         }
 
         static string Meet_Maki()
         {
-            string tag;
             using (Picture pic = new Picture())
             using (Picture pic2 = new Picture())
             {
@@ -137,13 +130,11 @@ namespace Kioku
             }
             MessageWindow.Show("蒔が同行する事になった。");
             GameData.Phase = 2;
-            tag = "Idle";
-            return tag;
+            return "Idle";
         }
 
         static string Hole()
         {
-            string tag;
             if (GameData.Hole == 0)
             {
                 MessageWindow.Show("開かない。障子の穴から中が覗けそうだ。");
@@ -177,8 +168,7 @@ namespace Kioku
                 MessageWindow.Show("見なかったことにしよう…。");
                 GameData.Hole = 2;
             }
-            tag = "Move,Reset";
-            return tag;
+            return "Move,Reset";
         }
     }
 }

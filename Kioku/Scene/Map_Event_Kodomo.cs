@@ -36,16 +36,13 @@ namespace Kioku
 
         static string Enter_Kodomo()
         {
-            string tag;
             MessageWindow.Show("箪笥（たんす）の上に何かある…。");
             GameData.Phase = 16;
-            tag = "Move,Reset";
-            return tag;
+            return "Move,Reset";
         }
 
         static string Nob()
         {
-            string tag;
             MessageWindow.Show("ドアノブが落ちている。");
             MessageWindow.Show("桜井 蒔", "あ。それ、子供部屋のドアノブね。梢（こずえ）がしょっちゅう外して遊んでたの。","maki_normal.png");
             MessageWindow.Show("桜井 咲", "そういえば、梢ちゃんって幽霊じゃないの？","saki_nothing.png");
@@ -62,8 +59,7 @@ namespace Kioku
             MessageWindow.Show("期せずして聞いてしまったが…。");
             MessageWindow.Show("…。");
             GameData.Phase = 14;
-            tag = "Move,Reset";
-            return tag;
+            return "Move,Reset";
         }
 
         static string Numeron()

@@ -155,7 +155,6 @@ namespace Kioku
 
         static string Katana()
         {
-            string tag;
             MessageWindow.Show("日本刀が飾ってある。");
             MessageWindow.Show("桜井 咲", "本物…？","saki_uneasy.png");
             MessageWindow.Show("桜井 咲", "重そうだけど、一応持っておこうかな…。","saki_uneasy.png");
@@ -164,13 +163,11 @@ namespace Kioku
             GameData.Step = 0;
             MessageWindow.Show("システム", "呟きが更新されました。");
             MessageWindow.Show("システム", "ポーズ画面の「呟き」では、咲が現在考えている事を見ることができます。");
-            tag = "Move,Reset";
-            return tag;
+            return "Move,Reset";
         }
 
         static string Salt()
         {
-            string tag;
             MessageWindow.Show("鍵は開いている。");
             MessageWindow.Show("桜井 咲", "何が出るかな♪", "saki_normal.png");
             MessageWindow.Show("桜井 蒔", "そんなにたいそうな物は無いと思うけど…。", "maki_nothing.png");
@@ -190,8 +187,7 @@ namespace Kioku
                 Wait.Run(1000);
             }
             GameData.Salt = 1;
-            tag = "Move,Reset";
-            return tag;
+            return "Move,Reset";
         }
     }
 }

@@ -32,8 +32,8 @@ namespace Kioku
                     MessageWindow.Show("桜井 咲", "謝るの、間に合わなかった…。","saki_uneasy.png");
                     MessageWindow.Show("聞こえているのかいないのか、蒔はこちらに向かってきた。");
                 }
-                if (GameData.Hard == 0) { Ghost.Add("maki_battle.png", (float)80, 15, Ghost.Type.ZigZagStealth); }
-                else if (GameData.Hard == 1) { Ghost.Add("maki_battle.png", (float)80, 3, Ghost.Type.ZigZagJumpStealth); }
+                if (GameData.Hard == 0) { Ghost.Add("maki_battle.png", 80, 15, Ghost.Type.ZigZagStealth); }
+                else if (GameData.Hard == 1) { Ghost.Add("maki_battle.png", 80, 3, Ghost.Type.ZigZagJumpStealth); }
                 Ghost.Show();
                 using (MP3 niku = new MP3("battlebgm1.mp3", true))
                 {

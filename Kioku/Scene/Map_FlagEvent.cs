@@ -54,7 +54,6 @@ namespace Kioku
 
         static string Tansu_Masaki()
         {
-            string tag;
             MessageWindow.Show("ほとんど空だが、紙のようなものが入っている。");
             using (Picture abc = new Picture())
             {
@@ -69,8 +68,7 @@ namespace Kioku
                 Wait.Run(1000);
             }
             GameData.Tansu_Masaki = 1;
-            tag = "Move,Reset";
-            return tag;
+            return "Move,Reset";
         }
 
 
@@ -95,28 +93,23 @@ namespace Kioku
 
         static string Enter_Masaki()
         {
-            string tag;
             MessageWindow.Show("桜井 咲", "ふーん…嫌な気配はしないね。","saki_nothing.png");
             MessageWindow.Show("咲にはだんだん霊感がついてきていた。ここには何もいないようだ。");
             GameData.Phase = 12;
-            tag = "Move,Reset";
-            return tag;
+            return "Move,Reset";
         }
 
         static string Enter_Yasu()
         {
-            string tag;
             MessageWindow.Show("桜井 咲", "！？", "saki_surprised.png");
             MessageWindow.Show("部屋中にこびりついた血…。");
             MessageWindow.Show("これが意味するものとは…。");
             GameData.Phase = 21;
-            tag = "Move,Reset";
-            return tag;
+            return "Move,Reset";
         }
 
         static string Enter()
         {
-            string tag;
             MessageWindow.Show("桜井 咲", "あれ？この部屋って入れたっけ？", "saki_nothing.png");
             MessageWindow.Show("桜井 蒔", "ううん…さっき叔母さんを除霊したから封印が解けたのかも。", "maki_nothing.png");
             MessageWindow.Show("桜井 咲", "え！？さっきの叔母さんだったの？", "saki_surprised.png");
@@ -125,8 +118,7 @@ namespace Kioku
             MessageWindow.Show("桜井 蒔", "いいのよ。あんな姿から解放されて、叔母もきっと喜んでるわ。", "maki_normal.png");
             MessageWindow.Show("なんだか、複雑な気持ちだ。");
             GameData.Phase = 4;
-            tag = "Move,Reset";
-            return tag;
+            return "Move,Reset";
         }
     }
 }

@@ -14,8 +14,7 @@ namespace Kioku
         static string Message(string tag)
         {
             MessageWindow.Show(GetParam(tag));
-            tag = "Idle";
-            return tag;
+            return "Idle";
         }
     }
 }

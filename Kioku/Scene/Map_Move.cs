@@ -14,8 +14,8 @@ namespace Kioku
         static string Move(string tag, Picture pm)
         {
             ClickPoint.Clear();
-            bool check = GetParam(tag) == "Reset" ? true : false;
-            int fnum = check ? GameData.Scene : int.Parse(GetParam(tag));
+            bool reset = GetParam(tag) == "Reset";
+            int fnum = reset ? GameData.Scene : int.Parse(GetParam(tag));
             pm.Reset(string.Format("{0:00}", fnum) + ".jpg");
             tag = "Idle";
 
@@ -119,12 +119,12 @@ namespace Kioku
                     ClickPoint.Add("入る", 0.75f, 0.55f, 0.25f, 0.55f, "Move,29");
                     break;
                 case 13:
-                    if ((GameData.Phase == 2) && (!check)) { tag = "FirstBattle"; }
+                    if ((GameData.Phase == 2) && (!reset)) { tag = "FirstBattle"; }
                     ClickPoint.Add("右折", 0.57f, 0.4f, 0.065f, 0.3f, "Move,07");
                     ClickPoint.Add("振り向く", 0.5f, 0.97f, 0.85f, 0.065f, "Move,14");
                     break;
                 case 14:
-                    if ((GameData.Phase == 2) && (!check)) { tag = "FirstBattle"; }
+                    if ((GameData.Phase == 2) && (!reset)) { tag = "FirstBattle"; }
                     ClickPoint.Add("左折", 0.43f, 0.4f, 0.065f, 0.3f, "Move,10");
                     ClickPoint.Add("振り向く", 0.5f, 0.97f, 0.85f, 0.065f, "Move,13");
                     break;
@@ -145,7 +145,7 @@ namespace Kioku
                     ClickPoint.Add("振り向く", 0.5f, 0.97f, 0.85f, 0.065f, "Move,18");
                     break;
                 case 18:
-                    if ((GameData.Windowghost == 0)&&(!check)) { tag = "WindowGhost"; }
+                    if ((GameData.Windowghost == 0)&&(!reset)) { tag = "WindowGhost"; }
                     ClickPoint.Add("右折", 0.57f, 0.4f, 0.065f, 0.3f, "Move,20");
                     ClickPoint.Add("振り向く", 0.5f, 0.97f, 0.85f, 0.065f, "Move,17");
                     ClickPoint.Add("玄関へ", 0.5f, 0.45f, 0.065f, 0.2f, "Move,35");
