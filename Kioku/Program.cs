@@ -156,12 +156,12 @@ namespace Kioku
 
             public static void Reset()
             {
-                int c = Cleared;
+                int cleared = Cleared;
                 for (int i = 0; i < values.GetLength(0); i++)
                 {
                     values[i] = 0;
                 }
-                Cleared = c;
+                Cleared = cleared;
             }
 
             public static void Load()

@@ -14,16 +14,16 @@ namespace Kioku
         static string Map()
         {
             Shadow.Show();
-            using (Picture pm = new Picture())
+            using (Picture background = new Picture())
             {
                 using (MP3 mp3 = new MP3("bgm1.mp3", true))
                 {
-                    pm.height = 1f;
+                    background.height = 1f;
 
                     string tag;
                     if (GameData.Scene == 0)
                     {
-                        pm.Reset("19.jpg");
+                        background.Reset("19.jpg");
                         using (Picture pic = new Picture())
                         {
                             pic.Reset("Black");
@@ -38,7 +38,7 @@ namespace Kioku
                             pic.Reset("Black");
                             pic.FadeIn(2000);
                             Wait.Run(2000);
-                            pm.Reset("00.jpg");
+                            background.Reset("00.jpg");
                             Shadow.Hide();
                             pic.FadeOut(2000);
                             Wait.Run(2000);
@@ -67,7 +67,7 @@ namespace Kioku
                             pic.FadeIn(2000);
                             Wait.Run(2000);
                             Shadow.Show();
-                            pm.Reset("19.jpg");
+                            background.Reset("19.jpg");
                             pic.FadeOut(2000);
                             Wait.Run(2000);
                         }
@@ -80,7 +80,7 @@ namespace Kioku
                         {
                             door.PlaySync();
                         }
-                        pm.Reset("35.jpg");
+                        background.Reset("35.jpg");
                         MessageWindow.Show("桜井 咲", "！？","saki_surprised.png");
                         MessageWindow.Show("玄関がひとりでに閉まった。");
                         MessageWindow.Show("咲は恐る恐る手を掛けた。");
@@ -92,7 +92,7 @@ namespace Kioku
                             MessageWindow.Show("桜井 咲", "嘘でしょ…。","saki_at_a_loss.png");
                         }
                         mp3.Play();
-                        pm.Reset("19.jpg");
+                        background.Reset("19.jpg");
                         MessageWindow.Show("桜井 咲", "…。","saki_uneasy.png");
                         MessageWindow.Show("桜井 咲", "どうしよう…。","saki_uneasy.png");
                         MessageWindow.Show("システム", "あなたは一人、廃屋の中に閉じ込められてしまいました。屋敷を探索し、脱出する方法を見つけて下さい。");
@@ -113,15 +113,15 @@ namespace Kioku
                     {
                         switch (GetState(tag))
                         {
-                            case "Move": tag = Move(tag, pm); break;
-                            case "Ending": tag = Ending(mp3, pm); break;
+                            case "Move": tag = Move(tag, background); break;
+                            case "Ending": tag = Ending(mp3, background); break;
                             case "Maki_Battle": tag = Maki_Battle(mp3);  break;
                             case "Masaki_Battle_2": tag = Masaki_Battle_2(mp3); break;
                             case "Pause": tag = Pause(); break;
                             case "Yasu_Battle": tag = Yasu_Battle(mp3); break;
                             case "Enter_Yasu": tag = Enter_Yasu(); break;
                             case "Shigeru_Battle": tag = Shigeru_Battle(mp3); break;
-                            case "Tansu_Kodomo": tag = NumeronMessage(); break;
+                            case "Tansu_Kodomo": tag = Tansu_Kodomo(); break;
                             case "Enter_Kodomo": tag = Enter_Kodomo(); break;
                             case "Hand": tag = Hand(); break;
                             case "Nob": tag = Nob(); break;

@@ -36,12 +36,12 @@ namespace Kioku
                 Ghost.Add("kaede_battle.png", 50, 10, Ghost.Type.Kaede_K);
             }
             Ghost.Show();
-            using (MP3 niku = new MP3("battlebgm1.mp3", true))
+            using (MP3 battlebgm = new MP3("battlebgm1.mp3", true))
             {
-                niku.Play();
+                battlebgm.Play();
                 if (Ghost.Run())
                 {
-                    niku.Stop();
+                    battlebgm.Stop();
                     mp3.Play();
                     MessageWindow.Show("桜井 咲", "はぁ、はぁ…。","saki_tired.png");
                     MessageWindow.Show("桜井 蒔", "お疲れ様。","maki_nothing.png");
@@ -80,12 +80,12 @@ namespace Kioku
                 Ghost.Add("ann_battle.png", 50, 10, Ghost.Type.Ann_K);
             }
             Ghost.Show();
-            using (MP3 niku = new MP3("battlebgm1.mp3", true))
+            using (MP3 battlebgm = new MP3("battlebgm1.mp3", true))
             {
-                niku.Play();
+                battlebgm.Play();
                 if (Ghost.Run())
                 {
-                    niku.Stop();
+                    battlebgm.Stop();
                     mp3.Play();
                     MessageWindow.Show("桜井 咲", "今のもご家族の方？","saki_nothing.png");
                     MessageWindow.Show("桜井 蒔", "そうよ。","maki_nothing.png");

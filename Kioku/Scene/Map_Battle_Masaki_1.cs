@@ -29,13 +29,13 @@ namespace Kioku
                 Ghost.AddBoss("masaki_battle.png", 999, 30f, Ghost.Type.Masaki_K);
             }
             Ghost.Show();
-            using (MP3 niku = new MP3("battlebgm1.mp3", true))
+            using (MP3 battlebgm = new MP3("battlebgm1.mp3", true))
             {
-                niku.Play();
+                battlebgm.Play();
                 Ghost.Run();
                 if (GameData.Salt == 1)
                 {
-                    niku.Stop();
+                    battlebgm.Stop();
                     using (Picture black = new Picture())
                     {
                         Mouse.Hide();

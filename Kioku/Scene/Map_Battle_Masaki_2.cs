@@ -29,14 +29,14 @@ namespace Kioku
                 Ghost.AddBoss("masaki_battle.png", 200, 20f, Ghost.Type.Masaki_K);
             }
             Ghost.Show();
-            using (MP3 niku = new MP3("battlebgm1.mp3", true))
+            using (MP3 battlebgm = new MP3("battlebgm1.mp3", true))
             {
-                niku.Play();
+                battlebgm.Play();
                 MessageWindow.Show("桜井 咲", "あ…蒔のおじいさん…。","saki_mean.png");
                 MessageWindow.Show("桜井 咲", "私には友人がかかっているの。通らせて頂きます！","saki_mean.png");
                 if (Ghost.Run())
                 {
-                    niku.Stop();
+                    battlebgm.Stop();
                     mp3.Play();
                     GameData.Phase = 23;
                     tag = "Move,Reset";

@@ -29,15 +29,15 @@ namespace Kioku
                 Ghost.Add("moe_battle.png", 80, 10, Ghost.Type.Moe_K);
             }
             Ghost.Show();
-            using (MP3 niku = new MP3("battlebgm1.mp3", true))
+            using (MP3 battlebgm = new MP3("battlebgm1.mp3", true))
             {
-                niku.Play();
+                battlebgm.Play();
                 MessageWindow.Show("桜井 咲", "うわあ！","saki_surprised.png");
                 MessageWindow.Show("桜井 蒔", "あ…お母さん…。","maki_nothing.png");
                 MessageWindow.Show("蒔のお母さん…。");
                 if (Ghost.Run())
                 {
-                    niku.Stop();
+                    battlebgm.Stop();
                     mp3.Play();
                     GameData.Phase = 8;
                     tag = "Move,Reset";

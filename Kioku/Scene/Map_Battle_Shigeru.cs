@@ -29,12 +29,12 @@ namespace Kioku
                 Ghost.Add("shigeru_battle.png", 100, 20, Ghost.Type.Shigeru_K);
             }
             Ghost.Show();
-            using (MP3 niku = new MP3("battlebgm1.mp3", true))
+            using (MP3 battlebgm = new MP3("battlebgm1.mp3", true))
             {
-                niku.Play();
+                battlebgm.Play();
                 if (Ghost.Run())
                 {
-                    niku.Stop();
+                    battlebgm.Stop();
                     mp3.Play();
                     MessageWindow.Show("桜井 咲", "さて、あの箪笥（たんす）を開けてみようか。","saki_normal.png");
                     MessageWindow.Show("あんなからくりで守っていた箪笥だ。何か特別なものが有るに違いない。");

@@ -29,12 +29,12 @@ namespace Kioku
                 Ghost.Add("sou_battle.png", 50, 10, Ghost.Type.Sou_K);
             }
             Ghost.Show();
-            using (MP3 niku = new MP3("battlebgm1.mp3", true))
+            using (MP3 battlebgm = new MP3("battlebgm1.mp3", true))
             {
-                niku.Play();
+                battlebgm.Play();
                 if (Ghost.Run())
                 {
-                    niku.Stop();
+                    battlebgm.Stop();
                     mp3.Play();
                     MessageWindow.Show("蒼くんがいたところに、何か落ちている…。");
                     MessageWindow.Show("桜井 咲", "どこかの鍵だ…。", "saki_nothing.png");

@@ -34,9 +34,9 @@ namespace Kioku
                 Ghost.Add("yasu_battle.png", 150, 20, Ghost.Type.Yasu_K);
             }
             Ghost.Show();
-            using (MP3 niku = new MP3("battlebgm1.mp3", true))
+            using (MP3 battlebgm = new MP3("battlebgm1.mp3", true))
             {
-                niku.Play();
+                battlebgm.Play();
                 if (GameData.Hard == 0)
                 {
                     MessageWindow.Show("桜井 蒔", "これは…。","maki_mean.png");
@@ -44,7 +44,7 @@ namespace Kioku
                 }
                 if (Ghost.Run())
                 {
-                    niku.Stop();
+                    battlebgm.Stop();
                     MessageWindow.Show("桜井 咲", "はぁ…。","saki_tired.png");
                     MessageWindow.Show("桜井 蒔", "楊叔父さん、強かったね。","maki_normal.png");
                     MessageWindow.Show("桜井 咲", "…。","saki_blue.png");

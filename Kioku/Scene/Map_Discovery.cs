@@ -91,9 +91,9 @@ namespace Kioku
                 pic.pictureformat = DirectX.TransparentFormat;
                 pic.Reset("maki_ghost.png");
                 
-                using (MP3 laugh = new MP3("surprise.mp3", false))
+                using (MP3 surprise = new MP3("surprise.mp3", false))
                 {
-                    laugh.PlaySync();
+                    surprise.PlaySync();
                 }
                 MessageWindow.Show("桜井 咲", "ぎゃあ！","saki_surprised2.png");
                 MessageWindow.Show("幽霊", "きゃっ！","maki_surprised2.png");

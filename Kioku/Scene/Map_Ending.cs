@@ -15,7 +15,7 @@ namespace Kioku
 {
     partial class Program
     {
-        static string Ending(MP3 mp3, Picture pm)
+        static string Ending(MP3 mp3, Picture background)
         {
             mp3.Stop();
             Mouse.Hide();
@@ -24,7 +24,7 @@ namespace Kioku
 
             if (GameData.Hard != 2)
             {
-                pm.Reset("00_after.jpg");
+                background.Reset("00_after.jpg");
                 using (Picture black = new Picture())
                 {
                     black.Reset("Black");
@@ -79,11 +79,11 @@ namespace Kioku
                     black.FadeIn(2000);
                     Wait.Run(2000);
                 }
-                pm.Reset("Black");
+                background.Reset("Black");
             }
             else
             {
-                pm.Reset("futari.jpg");
+                background.Reset("futari.jpg");
                 using (Picture black = new Picture())
                 {
                     black.Reset("Black");
@@ -122,7 +122,7 @@ namespace Kioku
                 MessageWindow.Show("桜井 蒔", "あっ、咲！","maki_surprised3.png");
                 using (Wav wav = new Wav(StreamManager.Get("zaku.wav")))
                 {
-                    pm.Reset("Black");
+                    background.Reset("Black");
                     wav.Play();
                     Wait.Run(2000);
                 }
@@ -130,22 +130,22 @@ namespace Kioku
                 Wait.Run(2000);
             }
 
-            Picture[] pic = new Picture[7];
-            Picture[] na = new Picture[4];
+            Picture[] credits = new Picture[7];
+            Picture[] images = new Picture[4];
             using (MP3 ending = new MP3("ending.mp3", false))
-            using (pic[0] = new Picture())
-            using (pic[1] = new Picture())
-            using (pic[2] = new Picture())
-            using (pic[3] = new Picture())
-            using (pic[4] = new Picture())
-            using (pic[5] = new Picture())
-            using (pic[6] = new Picture())
-            using (na[0] = new Picture())
-            using (na[1] = new Picture())
-            using (na[2] = new Picture())
-            using (na[3] = new Picture())
+            using (credits[0] = new Picture())
+            using (credits[1] = new Picture())
+            using (credits[2] = new Picture())
+            using (credits[3] = new Picture())
+            using (credits[4] = new Picture())
+            using (credits[5] = new Picture())
+            using (credits[6] = new Picture())
+            using (images[0] = new Picture())
+            using (images[1] = new Picture())
+            using (images[2] = new Picture())
+            using (images[3] = new Picture())
             {
-                foreach (Picture item in pic)
+                foreach (Picture item in credits)
                 {
                     item.stringsize.Width = 512;
                     item.stringsize.Height = 1024;
@@ -158,45 +158,45 @@ namespace Kioku
                     item.height = 1;
                 }
                 
-                for (int i = 0; i < na.GetLength(0); i++)
+                for (int i = 0; i < images.GetLength(0); i++)
                 {
-                    na[i].x = 0.3f;
+                    images[i].x = 0.3f;
                 }
-                na[0].Reset("saki_stand.jpg");
-                na[0].width = 0.2f;
-                na[1].Reset("boke.jpg");
-                na[1].width = 0.3f;
-                na[2].Reset("cut_in.jpg");
-                na[2].width = 0.5f;
-                na[3].Reset("td.jpg");
-                na[3].width = 0.4f;
+                images[0].Reset("saki_stand.jpg");
+                images[0].width = 0.2f;
+                images[1].Reset("boke.jpg");
+                images[1].width = 0.3f;
+                images[2].Reset("cut_in.jpg");
+                images[2].width = 0.5f;
+                images[3].Reset("td.jpg");
+                images[3].width = 0.4f;
 
-                pic[0].Reset("\n\n\n\n\n「記憶」\n\n\nキャスト\n\n\n記憶に迷い込む少女　桜井 咲\n\n\n咲をサポートする霊　桜井 蒔\n\n\n初めて出会う怨霊　桜井 楓\n\n居間の怨霊　桜井 杏\n\n台所の怨霊　桜井 萌\n\nいたずらっ子　桜井 蒼\n\nロリコンからくり師　桜井 茂\n\n犯人はヤス　桜井 楊\n\nいたずらっ娘　桜井 梢\n");
-                pic[1].Reset("\n\n最終兵器爺　桜井 柾\n\n\n窓から覗く男　桜井 柾\n\nトイレで呻く女　桜井 萌\n\n障子を覗く男　桜井 柾\n\n鏡に映る手　桜井 蒼\n\n\n\nスタッフ(敬称略)\n\n\n脚本\n\n\nMinato\n\n\n\nプログラム\n\n\nMinato\n\n");
-                pic[2].Reset("\nTsukasa\n\nKenta Hayashi\n\nIC#Code\n\n\n\nグラフィック\n\n\nRin\n\nKaito\n\nMinato\n\nSora\n\n\nHaru\n\n武蔵システム\n\n森田\n\nミツバ\n\n\n");
-                pic[3].Reset("\nアニメーション\n\n\nユズ\n\n\n\nサウンド\n\n\nナナ\n\n株式会社こだまプロダクション\n\nH/MIX GALLERY\n\n魔王魂\n\nOn-Jin ～音人～\n\nE.Effect\n\nCoderium\n\nかわの はな\n\nスターダスト☆花子\n\n\n");
-                pic[4].Reset("\nテストプレイ\n\n\n森のクマ\n\nブルーフィールド\n\nKaito\n\n\n\n主題歌\n\n\n「青碧の瞳」\n\n\n作詞\n\n\nLumi\n\n\n\n作曲\n\n\nLumi\n\n");
-                pic[5].Reset("\n\n編曲\n\n\nLumi\n\n\n\n歌\n\n\nIA\n\n\n\nスペシャルサンクス\n\n\nマイクロソフト\n\nコーエーテクモゲームス\n\nセイコーエプソン株式会社\n\n佐藤健二\n\nSBクリエイティブ株式会社\n\n日本電気株式会社\n");
-                pic[6].Reset("\n独立行政法人大学入試センター\n\n牧野信一\n\n株式会社フジテレビジョン\n\n伯方塩業株式会社\n\n株式会社講談社\n\n株式会社小学館\n\n株式会社集英社\n\nStudio Hoshi\n\n\n\n制作\n\n\nMinato\n\n\n\nThank you for playing.\n\n\n\n");
+                credits[0].Reset("\n\n\n\n\n「記憶」\n\n\nキャスト\n\n\n記憶に迷い込む少女　桜井 咲\n\n\n咲をサポートする霊　桜井 蒔\n\n\n初めて出会う怨霊　桜井 楓\n\n居間の怨霊　桜井 杏\n\n台所の怨霊　桜井 萌\n\nいたずらっ子　桜井 蒼\n\nロリコンからくり師　桜井 茂\n\n犯人はヤス　桜井 楊\n\nいたずらっ娘　桜井 梢\n");
+                credits[1].Reset("\n\n最終兵器爺　桜井 柾\n\n\n窓から覗く男　桜井 柾\n\nトイレで呻く女　桜井 萌\n\n障子を覗く男　桜井 柾\n\n鏡に映る手　桜井 蒼\n\n\n\nスタッフ(敬称略)\n\n\n脚本\n\n\nMinato\n\n\n\nプログラム\n\n\nMinato\n\n");
+                credits[2].Reset("\nTsukasa\n\nKenta Hayashi\n\nIC#Code\n\n\n\nグラフィック\n\n\nRin\n\nKaito\n\nMinato\n\nSora\n\n\nHaru\n\n武蔵システム\n\n森田\n\nミツバ\n\n\n");
+                credits[3].Reset("\nアニメーション\n\n\nユズ\n\n\n\nサウンド\n\n\nナナ\n\n株式会社こだまプロダクション\n\nH/MIX GALLERY\n\n魔王魂\n\nOn-Jin ～音人～\n\nE.Effect\n\nCoderium\n\nかわの はな\n\nスターダスト☆花子\n\n\n");
+                credits[4].Reset("\nテストプレイ\n\n\n森のクマ\n\nブルーフィールド\n\nKaito\n\n\n\n主題歌\n\n\n「青碧の瞳」\n\n\n作詞\n\n\nLumi\n\n\n\n作曲\n\n\nLumi\n\n");
+                credits[5].Reset("\n\n編曲\n\n\nLumi\n\n\n\n歌\n\n\nIA\n\n\n\nスペシャルサンクス\n\n\nマイクロソフト\n\nコーエーテクモゲームス\n\nセイコーエプソン株式会社\n\n佐藤健二\n\nSBクリエイティブ株式会社\n\n日本電気株式会社\n");
+                credits[6].Reset("\n独立行政法人大学入試センター\n\n牧野信一\n\n株式会社フジテレビジョン\n\n伯方塩業株式会社\n\n株式会社講談社\n\n株式会社小学館\n\n株式会社集英社\n\nStudio Hoshi\n\n\n\n制作\n\n\nMinato\n\n\n\nThank you for playing.\n\n\n\n");
 
-                Stopwatch sw = new Stopwatch();
+                Stopwatch stopwatch = new Stopwatch();
                 ending.Play();
                 while (Window.While())
                 {
-                    sw.Split();
-                    pic[0].y = 1.5f - 7.5f * sw.Milliseconds / 217000;
-                    pic[1].y = pic[0].y + 0.975f;
-                    pic[2].y = pic[0].y + 1.95f;
-                    pic[3].y = pic[0].y + 2.925f;
-                    pic[4].y = pic[0].y + 3.9f;
-                    pic[5].y = pic[0].y + 4.875f;
-                    pic[6].y = pic[0].y + 5.85f;
-                    na[0].y = pic[0].y;
-                    na[1].y = pic[2].y;
-                    na[2].y = pic[4].y;
-                    na[3].y = pic[6].y;
+                    stopwatch.Split();
+                    credits[0].y = 1.5f - 7.5f * stopwatch.Milliseconds / 217000;
+                    credits[1].y = credits[0].y + 0.975f;
+                    credits[2].y = credits[0].y + 1.95f;
+                    credits[3].y = credits[0].y + 2.925f;
+                    credits[4].y = credits[0].y + 3.9f;
+                    credits[5].y = credits[0].y + 4.875f;
+                    credits[6].y = credits[0].y + 5.85f;
+                    images[0].y = credits[0].y;
+                    images[1].y = credits[2].y;
+                    images[2].y = credits[4].y;
+                    images[3].y = credits[6].y;
                     
-                    if (pic[6].y <= -0.5f) { Window.Break(); }
+                    if (credits[6].y <= -0.5f) { Window.Break(); }
                     Window.Refresh();
                 }
 
@@ -213,15 +213,15 @@ namespace Kioku
 
                 Wait.Run(2000);
 
-                using (Picture logo = new Picture())
+                using (Picture last = new Picture())
                 {
-                    if (GameData.Hard == 0) { logo.Reset("第一エンディング「残滓」"); }
-                    else if (GameData.Hard == 1) { logo.Reset("第二エンディング「記憶」"); }
-                    else if (GameData.Hard == 2) { logo.Reset("第三エンディング「久遠」"); }
-                    logo.FadeIn(2000);
+                    if (GameData.Hard == 0) { last.Reset("第一エンディング「残滓」"); }
+                    else if (GameData.Hard == 1) { last.Reset("第二エンディング「記憶」"); }
+                    else if (GameData.Hard == 2) { last.Reset("第三エンディング「久遠」"); }
+                    last.FadeIn(2000);
                     Wait.Run(2000);
                     Wait.Run(2000);
-                    logo.FadeOut(2000);
+                    last.FadeOut(2000);
                     Wait.Run(2000);
                 }
             }

@@ -12,7 +12,7 @@ namespace Kioku
 {
     partial class Program
     {
-        static string NumeronMessage()
+        static string Tansu_Kodomo()
         {
             string tag;
             MessageWindow.Show("おもちゃのカップが置いてある。");
@@ -67,7 +67,7 @@ namespace Kioku
             string tag;
             Picture[] digit = new Picture[4];
             Picture[] eat = new Picture[2];
-            using (Picture logo = new Picture())
+            using (Picture background = new Picture())
             using (digit[0] = new Picture())
             using (digit[1] = new Picture())
             using (digit[2] = new Picture())
@@ -83,8 +83,8 @@ namespace Kioku
                 ClickPoint.Add("回す", 0.7f, 0.74f, 0.1f, 0.2f, "thousand");
                 ClickPoint.Add("開ける", 0.85f, 0.75f, 0.07f, 0.2f, "open");
 
-                logo.height = 1;
-                logo.Reset("numeron.jpg");
+                background.height = 1;
+                background.Reset("numeron.jpg");
 
                 int digit1 = 0, digit2 = 0, digit3 = 0, digit4 = 0, eats = 0, bites = 0;
                 digit[0].x = 0.26f;
@@ -123,11 +123,11 @@ namespace Kioku
                 eat[1].height = 0.2f;
                 eat[1].pictureformat = DirectX.TransparentFormat;
                 eat[1].Reset(bites.ToString());
-                Random rd = new Random(Environment.TickCount);
-                int answer1 = rd.Next(1, 9);
-                int answer2; do { answer2 = rd.Next(1, 9); } while (answer2 == answer1);
-                int answer3; do { answer3 = rd.Next(1, 9); } while (answer3 == answer1 || answer3 == answer2);
-                int answer4; do { answer4 = rd.Next(1, 9); } while (answer4 == answer1 || answer4 == answer2 || answer4 == answer3);
+                Random random = new Random(Environment.TickCount);
+                int answer1 = random.Next(1, 9);
+                int answer2; do { answer2 = random.Next(1, 9); } while (answer2 == answer1);
+                int answer3; do { answer3 = random.Next(1, 9); } while (answer3 == answer1 || answer3 == answer2);
+                int answer4; do { answer4 = random.Next(1, 9); } while (answer4 == answer1 || answer4 == answer2 || answer4 == answer3);
                 if (GameData.Phase == 18)
                 {
                     MessageWindow.Show("桜井 咲", "これ何？","saki_nothing.png");

@@ -15,7 +15,7 @@ namespace Kioku
         {
             string tag;
             Picture[] digit = new Picture[4];
-            using (Picture logo = new Picture())
+            using (Picture background = new Picture())
             using (digit[0] = new Picture())
             using (digit[1] = new Picture())
             using (digit[2] = new Picture())
@@ -29,8 +29,8 @@ namespace Kioku
                 ClickPoint.Add("回す", 0.78f, 0.78f, 0.05f, 0.1f, "thousand");
                 ClickPoint.Add("開ける", 0.78f, 0.2f, 0.2f, 0.2f, "open");
 
-                logo.height = 1;
-                logo.Reset("nankinjou.jpg");
+                background.height = 1;
+                background.Reset("nankinjou.jpg");
 
                 int digit1 = 0, digit2 = 0, digit3 = 0, digit4 = 0;
                 digit[0].x = 0.78f; digit[0].y = 0.45f;

@@ -35,12 +35,12 @@ namespace Kioku
                 if (GameData.Hard == 0) { Ghost.Add("maki_battle.png", 80, 15, Ghost.Type.ZigZagStealth); }
                 else if (GameData.Hard == 1) { Ghost.Add("maki_battle.png", 80, 3, Ghost.Type.ZigZagJumpStealth); }
                 Ghost.Show();
-                using (MP3 niku = new MP3("battlebgm1.mp3", true))
+                using (MP3 battlebgm = new MP3("battlebgm1.mp3", true))
                 {
-                    niku.Play();
+                    battlebgm.Play();
                     if (Ghost.Run())
                     {
-                        niku.Stop();
+                        battlebgm.Stop();
                         MessageWindow.Show("桜井 咲", "蒔…。","saki_uneasy.png");
                         MessageWindow.Show("桜井 咲", "これで…良かったんだよね…。","saki_uneasy.png");
                         using (Picture pic = new Picture())

@@ -19,16 +19,16 @@ namespace Kioku
                 MessageWindow.Show("桜井 咲", "！","saki_normal.png");
                 MessageWindow.Show("桜井 蒔", "？","maki_nothing.png");
                 MessageWindow.Show("冗談のつもりで、おじいさんの紙を炙ってみた。");
-                using (Picture doll = new Picture())
+                using (Picture aburidashi = new Picture())
                 {
-                    doll.width = 0.5f;
-                    doll.pictureformat = DirectX.TransparentFormat;
-                    doll.Reset("aburidashi.png");
-                    doll.FadeIn(1000);
+                    aburidashi.width = 0.5f;
+                    aburidashi.pictureformat = DirectX.TransparentFormat;
+                    aburidashi.Reset("aburidashi.png");
+                    aburidashi.FadeIn(1000);
                     Wait.Run(1000);
                     MessageWindow.Show("桜井 咲", "さっぱり解らない（キリッ","saki_normal.png");
                     MessageWindow.Show("意外にも炙り出しだったが、やっぱりよくわからなかった。");
-                    doll.FadeOut(1000);
+                    aburidashi.FadeOut(1000);
                     Wait.Run(1000);
                 }
                 GameData.Tansu_Masaki = 2;
@@ -36,15 +36,15 @@ namespace Kioku
             }
             else
             {
-                using (Picture abc = new Picture())
+                using (Picture aburidashi = new Picture())
                 {
-                    abc.width = 0.5f;
-                    abc.pictureformat = DirectX.TransparentFormat;
-                    abc.Reset("aburidashi.png");
-                    abc.FadeIn(1000);
+                    aburidashi.width = 0.5f;
+                    aburidashi.pictureformat = DirectX.TransparentFormat;
+                    aburidashi.Reset("aburidashi.png");
+                    aburidashi.FadeIn(1000);
                     Wait.Run(1000);
                     MessageWindow.Show("ここで炙りだした紙があるが…この意味はなんだろう。何かを回すのか…？");
-                    abc.FadeOut(1000);
+                    aburidashi.FadeOut(1000);
                     Wait.Run(1000);
                 }
                 tag = "Move,Reset";
@@ -55,16 +55,16 @@ namespace Kioku
         static string Tansu_Masaki()
         {
             MessageWindow.Show("ほとんど空だが、紙のようなものが入っている。");
-            using (Picture abc = new Picture())
+            using (Picture hakushi = new Picture())
             {
-                abc.width = 0.5f;
-                abc.pictureformat = DirectX.TransparentFormat;
-                abc.Reset("hakushi.png");
-                abc.FadeIn(1000);
+                hakushi.width = 0.5f;
+                hakushi.pictureformat = DirectX.TransparentFormat;
+                hakushi.Reset("hakushi.png");
+                hakushi.FadeIn(1000);
                 Wait.Run(1000);
                 MessageWindow.Show("桜井 咲", "何これ。白紙？","saki_nothing.png");
                 MessageWindow.Show("一応持っておくことにした。");
-                abc.FadeOut(1000);
+                hakushi.FadeOut(1000);
                 Wait.Run(1000);
             }
             GameData.Tansu_Masaki = 1;

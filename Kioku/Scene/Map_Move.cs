@@ -11,15 +11,15 @@ namespace Kioku
 {
     partial class Program
     {
-        static string Move(string tag, Picture pm)
+        static string Move(string tag, Picture background)
         {
             ClickPoint.Clear();
             bool reset = GetParam(tag) == "Reset";
-            int fnum = reset ? GameData.Scene : int.Parse(GetParam(tag));
-            pm.Reset(string.Format("{0:00}", fnum) + ".jpg");
+            int scene = reset ? GameData.Scene : int.Parse(GetParam(tag));
+            background.Reset(string.Format("{0:00}", scene) + ".jpg");
             tag = "Idle";
 
-            switch (fnum)//フラグ立ったらどうなるかを先に予約するデザイン方式
+            switch (scene)//フラグ立ったらどうなるかを先に予約するデザイン方式
             {
                 case 1:
                     if (GameData.Phase == 12) { tag = "Masaki_Battle_1"; }
@@ -67,7 +67,7 @@ namespace Kioku
                     }
                     else
                     {
-                        pm.Reset("06_message.jpg");
+                        background.Reset("06_message.jpg");
                         ClickPoint.Add("落書き", 0.05f, 0.7f, 0.1f, 0.2f, "SouMessage");
                         ClickPoint.Add("奥へ", 0.5f, 0.4f, 0.065f, 0.3f, "Message,左に何か書いてある…。");
                         ClickPoint.Add("右折", 0.57f, 0.4f, 0.065f, 0.3f, "Message,左に何か書いてある…。");
@@ -233,7 +233,7 @@ namespace Kioku
                     ClickPoint.Add("掛け軸", 0.73f, 0.62f, 0.1f, 0.35f, "Message,掛け軸が掛かっている。");
                     if (GameData.Phase == 0)
                     {
-                        pm.Reset("29_katana.jpg");
+                        background.Reset("29_katana.jpg");
                         ClickPoint.Add("刀", 0.72f, 0.88f, 0.27f, 0.1f, "Katana");
                     }
                     ClickPoint.Add("開ける", 0.27f, 0.55f, 0.4f, 0.15f, "Message,硯や筆、半紙などが入っている。");
@@ -329,13 +329,13 @@ namespace Kioku
                 case 41:
                     if (GameData.Phase == 13)
                     {
-                        pm.Reset("41_nob.jpg");
+                        background.Reset("41_nob.jpg");
                         ClickPoint.Add("拾う", 0.3f, 0.8f, 0.1f, 0.1f, "Nob");
                     }
                     ClickPoint.Add("戻る", 0.5f, 0.97f, 0.85f, 0.065f, "Move,34");
                     break;
                 case 42:
-                    if (GameData.Phase < 16) { pm.Reset("42_!nob.jpg"); }
+                    if (GameData.Phase < 16) { background.Reset("42_!nob.jpg"); }
                     ClickPoint.Add("一階へ", 0.03f, 0.5f, 0.065f, 1f, "Move,19");
                     ClickPoint.Add("入る", 0.27f, 0.5f, 0.1f, 0.45f, GameData.Phase >= 15 ? "Move,23" : "Message,ドアノブがない。");
                     ClickPoint.Add("入る", 0.4f, 0.4f, 0.02f, 0.15f, GameData.Phase >= 11 ? "Move,21" : "Message,鍵がかかっているようだ。");
@@ -347,16 +347,16 @@ namespace Kioku
                     break;
             }
 
-            if (fnum == 1 || fnum == 20)
+            if (scene == 1 || scene == 20)
             {
                 ClickPoint.Add(GameData.Amado == 1 ? "破壊する" : "開ける", 0.22f, 0.55f, 0.3f, 0.55f, "Amado,Right");
             }
-            if (fnum == 2 || fnum == 10)
+            if (scene == 2 || scene == 10)
             {
                 ClickPoint.Add(GameData.Amado == 1 ? "破壊する" : "開ける", 0.78f, 0.55f, 0.3f, 0.55f, "Amado,Right");
             }
 
-            if (fnum == GameData.Scene) { return tag; }
+            if (scene == GameData.Scene) { return tag; }
             
             if (GameData.Phase == 1)
             {
@@ -364,7 +364,7 @@ namespace Kioku
                 if (GameData.Step == 10) { tag = "Meet_Maki"; }
             }
 
-            GameData.Scene = fnum;
+            GameData.Scene = scene;
 
             return tag;
         }

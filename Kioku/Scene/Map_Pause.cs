@@ -17,48 +17,48 @@ namespace Kioku
         {
             string tag;
             string[] menulist = new string[4] { "呟き", "地図", "保存", "タイトルへ" };
-            Picture[] p = new Picture[menulist.GetLength(0)];
+            Picture[] items = new Picture[menulist.GetLength(0)];
 
             using (Picture pause = new Picture("Pause"))
-            using (p[0] = new Picture("Pause"))
-            using (p[1] = new Picture("Pause"))
-            using (p[2] = new Picture("Pause"))
-            using (p[3] = new Picture("Pause"))
+            using (items[0] = new Picture("Pause"))
+            using (items[1] = new Picture("Pause"))
+            using (items[2] = new Picture("Pause"))
+            using (items[3] = new Picture("Pause"))
             {
                 pause.height = 1;
                 pause.Reset("menu.jpg");
 
                 for (int i = 0; i < menulist.GetLength(0); i++)
                 {
-                    p[i].width = 0;
-                    p[i].height = 0.1f;
+                    items[i].width = 0;
+                    items[i].height = 0.1f;
                     switch (i)
                     {
-                        case 0: p[i].y = 0.30f; break;
-                        case 1: p[i].y = 0.42f; break;
-                        case 2: p[i].y = 0.54f; break;
-                        case 3: p[i].y = 0.66f; break;
+                        case 0: items[i].y = 0.30f; break;
+                        case 1: items[i].y = 0.42f; break;
+                        case 2: items[i].y = 0.54f; break;
+                        case 3: items[i].y = 0.66f; break;
                     }
-                    p[i].pictureformat = DirectX.TransparentFormat;
-                    p[i].Reset(menulist[i]);
+                    items[i].pictureformat = DirectX.TransparentFormat;
+                    items[i].Reset(menulist[i]);
                 }
 
                 Boolean saved = false;
                 Window.MouseUnLock();
                 pause.FadeIn(1000);
-                foreach (Picture item in p)
+                foreach (Picture item in items)
                 {
                     item.FadeIn(1000);
                 }
                 Wait.Run(1000);
 
-                using (Picture pause2 = new Picture("Pause"))
+                using (Picture cursor = new Picture("Pause"))
                 {
-                    pause2.width =  0;
-                    pause2.height = 0.1f;
-                    pause2.pictureformat = DirectX.TransparentFormat;
-                    pause2.Hide();
-                    pause2.Reset("cursor.png");
+                    cursor.width =  0;
+                    cursor.height = 0.1f;
+                    cursor.pictureformat = DirectX.TransparentFormat;
+                    cursor.Hide();
+                    cursor.Reset("cursor.png");
 
                     tag = "Idle";
                     while (Window.While())
@@ -178,158 +178,158 @@ namespace Kioku
                             case "Idle":
                                 while (Window.While())
                                 {
-                                    pause2.Hide();
-                                    foreach (Picture item in p)
+                                    cursor.Hide();
+                                    foreach (Picture item in items)
                                     {
-                                        if (item.Contains(Mouse.PointF)) { pause2.Show(); pause2.y = item.y; }
+                                        if (item.Contains(Mouse.PointF)) { cursor.Show(); cursor.y = item.y; }
                                     }
                                     if (Mouse.LeftClickTrigger)
                                     {
-                                        if (p[0].Contains(Mouse.PointF)) { tag = "Tweet"; Window.Break(); }
-                                        if (p[1].Contains(Mouse.PointF)) { tag = "Map";Window.Break(); }
-                                        if (p[2].Contains(Mouse.PointF)) { tag = "Save";Window.Break(); }
-                                        if (p[3].Contains(Mouse.PointF)) { tag = "Title";Window.Break(); }
+                                        if (items[0].Contains(Mouse.PointF)) { tag = "Tweet"; Window.Break(); }
+                                        if (items[1].Contains(Mouse.PointF)) { tag = "Map";Window.Break(); }
+                                        if (items[2].Contains(Mouse.PointF)) { tag = "Save";Window.Break(); }
+                                        if (items[3].Contains(Mouse.PointF)) { tag = "Title";Window.Break(); }
                                     }
                                     if (Mouse.RightClickTrigger) { tag = "Return"; Window.Break(); }
                                     Window.Refresh();
                                 }
-                                pause2.Hide();
+                                cursor.Hide();
                                 break;
 
                             case "Map":
-                                using (Picture pc = new Picture("Pause"))
+                                using (Picture black = new Picture("Pause"))
                                 {
-                                    using (Picture gshow = new Picture("Pause"))
+                                    using (Picture map = new Picture("Pause"))
                                     {
-                                        using (Picture map = new Picture("Pause"))
+                                        using (Picture arrow = new Picture("Pause"))
                                         {
-                                            pc.Reset("Black");
-                                            pc.FadeIn(1000, 128);
+                                            black.Reset("Black");
+                                            black.FadeIn(1000, 128);
                                             Wait.Run(1000);
-                                            gshow.pictureformat = DirectX.TransparentFormat;
+                                            map.pictureformat = DirectX.TransparentFormat;
 
                                             if (GameData.Scene == 21 || GameData.Scene == 23 || GameData.Scene == 42)
                                             {
-                                                gshow.Reset("map2f.png");
+                                                map.Reset("map2f.png");
                                             }
                                             else
                                             {
-                                                gshow.Reset("map1f.png");
+                                                map.Reset("map1f.png");
                                             }
-                                            gshow.FadeIn(500);
+                                            map.FadeIn(500);
 
-                                            map.width = 0.03f;
+                                            arrow.width = 0.03f;
                                             if (GameData.Scene == 1 || GameData.Scene == 2 || GameData.Scene == 3)
                                             {
-                                                map.x = 0.43f;
-                                                map.y = 0.83f;
+                                                arrow.x = 0.43f;
+                                                arrow.y = 0.83f;
                                             }
                                             else if (GameData.Scene == 4 || GameData.Scene == 5 || GameData.Scene == 6)
                                             {
-                                                map.x = 0.42f;
-                                                map.y = 0.25f;
+                                                arrow.x = 0.42f;
+                                                arrow.y = 0.25f;
 
                                             }
                                             else if (GameData.Scene == 7 || GameData.Scene == 8)
                                             {
-                                                map.x = 0.125f;
-                                                map.y = 0.25f;
+                                                arrow.x = 0.125f;
+                                                arrow.y = 0.25f;
                                             }
                                             else if (GameData.Scene == 9 || GameData.Scene == 10)
                                             {
-                                                map.x = 0.125f;
-                                                map.y = 0.81f;
+                                                arrow.x = 0.125f;
+                                                arrow.y = 0.81f;
                                             }
                                             else if (GameData.Scene == 11 || GameData.Scene == 12)
                                             {
-                                                map.x = 0.43f;
-                                                map.y = 0.55f;
+                                                arrow.x = 0.43f;
+                                                arrow.y = 0.55f;
                                             }
                                             else if (GameData.Scene == 13 || GameData.Scene == 14)
                                             {
-                                                map.x = 0.125f;
-                                                map.y = 0.55f;
+                                                arrow.x = 0.125f;
+                                                arrow.y = 0.55f;
                                             }
                                             else if (GameData.Scene == 15 || GameData.Scene == 16 || GameData.Scene == 43)
                                             {
-                                                map.x = 0.73f;
-                                                map.y = 0.25f;
+                                                arrow.x = 0.73f;
+                                                arrow.y = 0.25f;
                                             }
                                             else if (GameData.Scene == 17 || GameData.Scene == 18)
                                             {
-                                                map.x = 0.73f;
-                                                map.y = 0.53f;
+                                                arrow.x = 0.73f;
+                                                arrow.y = 0.53f;
                                             }
                                             else if (GameData.Scene == 19 || GameData.Scene == 20 || GameData.Scene == 35)
                                             {
-                                                map.x = 0.75f;
-                                                map.y = 0.8f;
+                                                arrow.x = 0.75f;
+                                                arrow.y = 0.8f;
                                             }
                                             else if (GameData.Scene == 22)
                                             {
-                                                map.x = 0.845f;
-                                                map.y = 0.7f;
+                                                arrow.x = 0.845f;
+                                                arrow.y = 0.7f;
                                             }
                                             else if (GameData.Scene == 23)
                                             {
-                                                map.x = 0.62f;
+                                                arrow.x = 0.62f;
                                             }
                                             else if (GameData.Scene == 24 || GameData.Scene == 25 || GameData.Scene == 26 || GameData.Scene == 27)
                                             {
-                                                map.x = 0.27f;
-                                                map.y = 0.44f;
+                                                arrow.x = 0.27f;
+                                                arrow.y = 0.44f;
                                             }
                                             else if (GameData.Scene == 28 || GameData.Scene == 29 || GameData.Scene == 30 || GameData.Scene == 31)
                                             {
-                                                map.x = 0.27f;
-                                                map.y = 0.65f;
+                                                arrow.x = 0.27f;
+                                                arrow.y = 0.65f;
                                             }
                                             else if (GameData.Scene == 36 || GameData.Scene == 37 || GameData.Scene == 38 || GameData.Scene == 39)
                                             {
-                                                map.x = 0.59f;
-                                                map.y = 0.65f;
+                                                arrow.x = 0.59f;
+                                                arrow.y = 0.65f;
                                             }
                                             else if (GameData.Scene == 40)
                                             {
-                                                map.x = 0.62f;
+                                                arrow.x = 0.62f;
                                             }
                                             else if (GameData.Scene == 32)
                                             {
-                                                map.x = 0.845f;
-                                                map.y = 0.52f;
+                                                arrow.x = 0.845f;
+                                                arrow.y = 0.52f;
                                             }
                                             else if (GameData.Scene == 41)
                                             {
-                                                map.x = 0.845f;
-                                                map.y = 0.38f;
+                                                arrow.x = 0.845f;
+                                                arrow.y = 0.38f;
                                             }
                                             else if (GameData.Scene == 42)
                                             {
-                                                map.x = 0.75f;
-                                                map.y = 0.39f;
+                                                arrow.x = 0.75f;
+                                                arrow.y = 0.39f;
                                             }
                                             else if (GameData.Scene == 33 || GameData.Scene == 34)
                                             {
-                                                map.x = 0.845f;
-                                                map.y = 0.23f;
+                                                arrow.x = 0.845f;
+                                                arrow.y = 0.23f;
                                             }
-                                            map.pictureformat = DirectX.TransparentFormat;
+                                            arrow.pictureformat = DirectX.TransparentFormat;
 
                                             if (GameData.Scene == 1 || GameData.Scene == 4 || GameData.Scene == 15 || GameData.Scene == 20 || GameData.Scene == 25 || GameData.Scene == 29 || GameData.Scene == 37 || GameData.Scene == 42)
                                             {
-                                                map.Reset("arrowleft.png");
+                                                arrow.Reset("arrowleft.png");
                                             }
                                             else if (GameData.Scene == 2 || GameData.Scene == 6 || GameData.Scene == 7 || GameData.Scene == 10 || GameData.Scene == 24 || GameData.Scene == 28 || GameData.Scene == 33 || GameData.Scene == 36 || GameData.Scene == 43)
                                             {
-                                                map.Reset("arrowright.png");
+                                                arrow.Reset("arrowright.png");
                                             }
                                             else if (GameData.Scene == 3 || GameData.Scene == 9 || GameData.Scene == 11 || GameData.Scene == 13 || GameData.Scene == 17 || GameData.Scene == 19 || GameData.Scene == 22 || GameData.Scene == 27 || GameData.Scene == 31 || GameData.Scene == 32 || GameData.Scene == 39 || GameData.Scene == 40)
                                             {
-                                                map.Reset("arrowup.png");
+                                                arrow.Reset("arrowup.png");
                                             }
                                             else
                                             {
-                                                map.Reset("arrowdown.png");
+                                                arrow.Reset("arrowdown.png");
                                             }
                                             Wait.Run(500);
                                             while (Window.While())
@@ -340,9 +340,9 @@ namespace Kioku
                                                 }
                                                 Window.Refresh();
                                             }
+                                            arrow.FadeOut(1000);
                                             map.FadeOut(1000);
-                                            gshow.FadeOut(1000);
-                                            pc.FadeOut(1000, 128);
+                                            black.FadeOut(1000, 128);
                                             Wait.Run(1000);
                                         }
                                     }
@@ -378,7 +378,7 @@ namespace Kioku
                                 break;
                             case "Return":
                                 pause.FadeOut(1000);
-                                foreach (Picture item in p)
+                                foreach (Picture item in items)
                                 {
                                     item.FadeOut(1000);
                                 }

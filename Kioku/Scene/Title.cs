@@ -22,12 +22,12 @@ namespace Kioku
             string tag = "Idle";
 
             string[] menulist = new string[3] { "新規", "ロード", "終了" };
-            Picture[] p = new Picture[menulist.GetLength(0)];
+            Picture[] items = new Picture[menulist.GetLength(0)];
 
             using (Picture title = new Picture())
-            using (p[0] = new Picture())
-            using (p[1] = new Picture())
-            using (p[2] = new Picture())
+            using (items[0] = new Picture())
+            using (items[1] = new Picture())
+            using (items[2] = new Picture())
             {
                 using (MP3 mp3 = new MP3("kioku.mp3", true))
                 {
@@ -36,33 +36,33 @@ namespace Kioku
 
                     for (int i = 0; i < menulist.GetLength(0); i++)
                     {
-                        p[i].width = 0;
-                        p[i].height = 0.1f;
+                        items[i].width = 0;
+                        items[i].height = 0.1f;
                         switch (i)
                         {
-                            case 0: p[i].y = 0.63f; break;
-                            case 1: p[i].y = 0.77f; break;
-                            case 2: p[i].y = 0.91f; break;
+                            case 0: items[i].y = 0.63f; break;
+                            case 1: items[i].y = 0.77f; break;
+                            case 2: items[i].y = 0.91f; break;
                         }
-                        p[i].pictureformat = DirectX.TransparentFormat;
-                        p[i].Reset(menulist[i]);
+                        items[i].pictureformat = DirectX.TransparentFormat;
+                        items[i].Reset(menulist[i]);
                     }
 
-                    using(Picture pic = new Picture())
+                    using(Picture black = new Picture())
                     {
-                        pic.Reset("Black");
+                        black.Reset("Black");
                         mp3.Play();
-                        pic.FadeOut(2000);
+                        black.FadeOut(2000);
                         Wait.Run(2000);
                     }
 
-                    using(Picture pic = new Picture())
+                    using(Picture cursor = new Picture())
                     {
-                        pic.width = 0;
-                        pic.height = 0.1f;
-                        pic.pictureformat = DirectX.TransparentFormat;
-                        pic.Hide();
-                        pic.Reset("cursor.png");
+                        cursor.width = 0;
+                        cursor.height = 0.1f;
+                        cursor.pictureformat = DirectX.TransparentFormat;
+                        cursor.Hide();
+                        cursor.Reset("cursor.png");
                         if (SystemData.firstplay)
                         {
                             MessageWindow.Show("システム", "このゲームでは、操作は全てマウスで行います。\n左クリックで進みます。");
@@ -78,16 +78,16 @@ namespace Kioku
                                 case "Idle":
                                     while (Window.While())
                                     {
-                                        pic.Hide();
-                                        foreach (Picture item in p)
+                                        cursor.Hide();
+                                        foreach (Picture item in items)
                                         {
-                                            if (item.Contains(Mouse.PointF)) { pic.Show(); pic.y = item.y; }
+                                            if (item.Contains(Mouse.PointF)) { cursor.Show(); cursor.y = item.y; }
                                         }
                                         if (Mouse.LeftClickTrigger)
                                         {
-                                            if (p[0].Contains(Mouse.PointF)) { tag = "NewGame"; Window.Break(); }
-                                            else if (p[1].Contains(Mouse.PointF)) { tag = "LoadGame"; Window.Break(); }
-                                            else if (p[2].Contains(Mouse.PointF)) { tag = "End"; Window.Break(); }
+                                            if (items[0].Contains(Mouse.PointF)) { tag = "NewGame"; Window.Break(); }
+                                            else if (items[1].Contains(Mouse.PointF)) { tag = "LoadGame"; Window.Break(); }
+                                            else if (items[2].Contains(Mouse.PointF)) { tag = "End"; Window.Break(); }
                                             else if (Window.Contains(0.095f, 0.9f, 0.17f, 0.18f, Mouse.PointF.X, Mouse.PointF.Y))
                                             {
                                                 tag = "RenneTia News"; Window.Break();
@@ -206,10 +206,10 @@ namespace Kioku
                         }
                     }
 
-                    using (Picture pic = new Picture())
+                    using (Picture black = new Picture())
                     {
-                        pic.Reset("Black");
-                        pic.FadeIn(2000);
+                        black.Reset("Black");
+                        black.FadeIn(2000);
                         Wait.Run(2000);
                     }
                 }
