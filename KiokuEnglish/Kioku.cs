@@ -1070,52 +1070,52 @@ namespace Kioku
                                 }
 
                                 //スタッフロール
-                                var thanks1 = new Picture[7];
-                                var thanks2 = new Picture[4];
+                                var credits = new Picture[7];
+                                var images = new Picture[4];
                                 using (var mp32 = new MP3("ending.mp3", false))
-                                using (thanks2[0] = new Picture())
-                                using (thanks2[1] = new Picture())
-                                using (thanks2[2] = new Picture())
-                                using (thanks2[3] = new Picture())
-                                using (thanks1[0] = new Picture())
-                                using (thanks1[1] = new Picture())
-                                using (thanks1[2] = new Picture())
-                                using (thanks1[3] = new Picture())
-                                using (thanks1[4] = new Picture())
-                                using (thanks1[5] = new Picture())
-                                using (thanks1[6] = new Picture())
+                                using (images[0] = new Picture())
+                                using (images[1] = new Picture())
+                                using (images[2] = new Picture())
+                                using (images[3] = new Picture())
+                                using (credits[0] = new Picture())
+                                using (credits[1] = new Picture())
+                                using (credits[2] = new Picture())
+                                using (credits[3] = new Picture())
+                                using (credits[4] = new Picture())
+                                using (credits[5] = new Picture())
+                                using (credits[6] = new Picture())
                                 {
                                     //スタッフロールで使う文章
-                                    foreach (var th in thanks1)
+                                    foreach (var credit in credits)
                                     {
-                                        th.stringsize.Width = 512;
-                                        th.stringsize.Height = 1024;
-                                        th.font = Window.SmallFont;
-                                        th.stringalignment = StringAlignment.Center;
-                                        th.pictureformat = DirectX.TransparentFormat;
-                                        th.x = 0.7f;
-                                        th.width = 0.5f;
-                                        th.y = 1.5f;
-                                        th.height = 1f;
+                                        credit.stringsize.Width = 512;
+                                        credit.stringsize.Height = 1024;
+                                        credit.font = Window.SmallFont;
+                                        credit.stringalignment = StringAlignment.Center;
+                                        credit.pictureformat = DirectX.TransparentFormat;
+                                        credit.x = 0.7f;
+                                        credit.width = 0.5f;
+                                        credit.y = 1.5f;
+                                        credit.height = 1f;
                                     }
-                                    for (var j = 0; j < thanks2.GetLength(0); j++) thanks2[j].x = 0.3f;
+                                    for (var j = 0; j < images.GetLength(0); j++) images[j].x = 0.3f;
 
-                                    thanks2[0].Reset("saki_stand.jpg");
-                                    thanks2[0].width = 0.2f;
-                                    thanks2[1].Reset("boke.jpg");
-                                    thanks2[1].width = 0.3f;
-                                    thanks2[2].Reset("cut_in.jpg");
-                                    thanks2[2].width = 0.5f;
-                                    thanks2[3].Reset("td.jpg");
-                                    thanks2[3].width = 0.4f;
+                                    images[0].Reset("saki_stand.jpg");
+                                    images[0].width = 0.2f;
+                                    images[1].Reset("boke.jpg");
+                                    images[1].width = 0.3f;
+                                    images[2].Reset("cut_in.jpg");
+                                    images[2].width = 0.5f;
+                                    images[3].Reset("td.jpg");
+                                    images[3].width = 0.4f;
 
-                                    thanks1[0].Reset("\n\n\n\n\n\"Memory\"\n\n\nCast\n\n\nSamurai girl  Saki Sakurai\n\n\nSupport ghost  Maki Sakurai\n\n\nFirst demon  Kaede Sakurai\n\nSecond demon  Ann Sakurai\n\nKitchen demon  Moe Sakurai\n\nNaughty boy  Sou Sakurai\n\nLolicon  Shigeru Sakurai\n\nThe criminal  Yasu Sakurai\n\nNaughty girl  Kozue Sakurai\n");
-                                    thanks1[1].Reset("\n\nLethal man  Masaki Sakurai\n\n\nWindow man  Masaki Sakurai\n\nRestroom woman  Moe Sakurai\n\nShoji voyeur  Masaki Sakurai\n\nHand in mirror  Sou Sakurai\n\n\n\nStaff\n\n\nScenario\n\n\nMizuho\n\n\n\nProgram\n\n\nMizuho\n\n");
-                                    thanks1[2].Reset("\nMNK\n\nKenta Morino\n\nIC#Code\n\n\n\nGraphic\n\n\nRiku\n\nTobi-X\n\nMizuho\n\nyukimizu\n\n\nBlueFen\n\nHayate Works\n\nSawanaka\n\nPomeru\n\n\n");
-                                    thanks1[3].Reset("\nAnimation\n\n\nKiki\n\n\n\nSound\n\n\nnana\n\nEcho Voice Inc.\n\nWave Garden\n\nNight Sound Room\n\nOto-Bako\n\nS.Effect\n\nTonerium\n\nAya Kawase\n\nStarlight☆Hoshiko\n\n\n");
-                                    thanks1[4].Reset("\nTest play\n\n\nLord Meadow\n\n\"Inside out reviewer\"\n\nTobi-X\n\n\n\nSong\n\n\n\"Seiheki no Hitomi\"\n\n\nLyrics\n\n\nK'tan\n\n\n\nMusic\n\n\nK'tan\n\n");
-                                    thanks1[5].Reset("\n\nArrangement\n\n\nK'tan\n\n\n\nPerformed by\n\n\nIA\n\n\n\nSpecial Thanks\n\n\nMicrosoft Corporation\n\nTecmo Koei Games Co., Ltd.\n\nSeiko Epson Corporation\n\nHiroki Sanada\n\nSB Creative Corp.\n\nNEC Corporation\n");
-                                    thanks1[6].Reset("\nLMT\n\nJun'ichi Hayase\n\nFuji TV Network, Inc.\n\nHAKATA SALT MFG.INC.\n\nKodansha Ltd.\n\nShogakukan Inc.\n\nShueisha Inc.\n\nNK\n\n\n\nProduced by\n\n\nMizuho\n\n\n\nThank you for playing.\n\n\n\n");
+                                    credits[0].Reset("\n\n\n\n\n\"Memory\"\n\n\nCast\n\n\nSamurai girl  Saki Sakurai\n\n\nSupport ghost  Maki Sakurai\n\n\nFirst demon  Kaede Sakurai\n\nSecond demon  Ann Sakurai\n\nKitchen demon  Moe Sakurai\n\nNaughty boy  Sou Sakurai\n\nLolicon  Shigeru Sakurai\n\nThe criminal  Yasu Sakurai\n\nNaughty girl  Kozue Sakurai\n");
+                                    credits[1].Reset("\n\nLethal man  Masaki Sakurai\n\n\nWindow man  Masaki Sakurai\n\nRestroom woman  Moe Sakurai\n\nShoji voyeur  Masaki Sakurai\n\nHand in mirror  Sou Sakurai\n\n\n\nStaff\n\n\nScenario\n\n\nMizuho\n\n\n\nProgram\n\n\nMizuho\n\n");
+                                    credits[2].Reset("\nMNK\n\nKenta Morino\n\nIC#Code\n\n\n\nGraphic\n\n\nRiku\n\nTobi-X\n\nMizuho\n\nyukimizu\n\n\nBlueFen\n\nHayate Works\n\nSawanaka\n\nPomeru\n\n\n");
+                                    credits[3].Reset("\nAnimation\n\n\nKiki\n\n\n\nSound\n\n\nnana\n\nEcho Voice Inc.\n\nWave Garden\n\nNight Sound Room\n\nOto-Bako\n\nS.Effect\n\nTonerium\n\nAya Kawase\n\nStarlight☆Hoshiko\n\n\n");
+                                    credits[4].Reset("\nTest play\n\n\nLord Meadow\n\n\"Inside out reviewer\"\n\nTobi-X\n\n\n\nSong\n\n\n\"Seiheki no Hitomi\"\n\n\nLyrics\n\n\nK'tan\n\n\n\nMusic\n\n\nK'tan\n\n");
+                                    credits[5].Reset("\n\nArrangement\n\n\nK'tan\n\n\n\nPerformed by\n\n\nIA\n\n\n\nSpecial Thanks\n\n\nMicrosoft Corporation\n\nTecmo Koei Games Co., Ltd.\n\nSeiko Epson Corporation\n\nHiroki Sanada\n\nSB Creative Corp.\n\nNEC Corporation\n");
+                                    credits[6].Reset("\nLMT\n\nJun'ichi Hayase\n\nFuji TV Network, Inc.\n\nHAKATA SALT MFG.INC.\n\nKodansha Ltd.\n\nShogakukan Inc.\n\nShueisha Inc.\n\nNK\n\n\n\nProduced by\n\n\nMizuho\n\n\n\nThank you for playing.\n\n\n\n");
 
                                     var stopwatch = new Stopwatch();
                                     mp32.Play();
@@ -1124,18 +1124,18 @@ namespace Kioku
                                     while (Window.While())
                                     {
                                         stopwatch.Split();
-                                        thanks1[0].y = 1.5f - (7.5f * (stopwatch.Milliseconds / 217000f));
-                                        thanks1[1].y = thanks1[0].y + 0.975f;
-                                        thanks1[2].y = thanks1[0].y + 0.975f * 2;
-                                        thanks1[3].y = thanks1[0].y + 0.975f * 3;
-                                        thanks1[4].y = thanks1[0].y + 0.975f * 4;
-                                        thanks1[5].y = thanks1[0].y + 0.975f * 5;
-                                        thanks1[6].y = thanks1[0].y + 0.975f * 6;
-                                        thanks2[0].y = thanks1[0].y;
-                                        thanks2[1].y = thanks1[2].y;
-                                        thanks2[2].y = thanks1[4].y;
-                                        thanks2[3].y = thanks1[6].y;
-                                        if (thanks1[6].y <= -0.5f) Window.Break();
+                                        credits[0].y = 1.5f - (7.5f * (stopwatch.Milliseconds / 217000f));
+                                        credits[1].y = credits[0].y + 0.975f;
+                                        credits[2].y = credits[0].y + 0.975f * 2;
+                                        credits[3].y = credits[0].y + 0.975f * 3;
+                                        credits[4].y = credits[0].y + 0.975f * 4;
+                                        credits[5].y = credits[0].y + 0.975f * 5;
+                                        credits[6].y = credits[0].y + 0.975f * 6;
+                                        images[0].y = credits[0].y;
+                                        images[1].y = credits[2].y;
+                                        images[2].y = credits[4].y;
+                                        images[3].y = credits[6].y;
+                                        if (credits[6].y <= -0.5f) Window.Break();
                                         Window.Refresh();
                                     }
 
@@ -1297,16 +1297,16 @@ namespace Kioku
                                     MessageWindow.Show("Saki", "!", "saki_normal.png");
                                     MessageWindow.Show("Maki", "?", "maki_nothing.png");
                                     MessageWindow.Show("Saki tried broiling the blank paper.");
-                                    using (var ab = new Picture())
+                                    using (var aburidashi = new Picture())
                                     {
-                                        ab.width = 0.5f;
-                                        ab.pictureformat = DirectX.TransparentFormat;
-                                        ab.Reset("aburidashi.png");
-                                        ab.FadeIn(1000);
+                                        aburidashi.width = 0.5f;
+                                        aburidashi.pictureformat = DirectX.TransparentFormat;
+                                        aburidashi.Reset("aburidashi.png");
+                                        aburidashi.FadeIn(1000);
                                         Wait.Run(1000);
                                         MessageWindow.Show("Saki", "\"Spin a cup, spin a cup, spin spin spin\"? No idea!", "saki_normal.png");
                                         MessageWindow.Show("Surprisingly it proved written in invisible ink, but still she didn't understand the meaning.");
-                                        ab.FadeOut(1000);
+                                        aburidashi.FadeOut(1000);
                                         Wait.Run(1000);
                                     }
                                     GameData.Tansu_Masaki = 2;
@@ -1314,15 +1314,15 @@ namespace Kioku
                                 }
                                 else
                                 {
-                                    using (var ab = new Picture())
+                                    using (var aburidashi = new Picture())
                                     {
-                                        ab.width = 0.5f;
-                                        ab.pictureformat = DirectX.TransparentFormat;
-                                        ab.Reset("aburidashi.png");
-                                        ab.FadeIn(1000);
+                                        aburidashi.width = 0.5f;
+                                        aburidashi.pictureformat = DirectX.TransparentFormat;
+                                        aburidashi.Reset("aburidashi.png");
+                                        aburidashi.FadeIn(1000);
                                         Wait.Run(1000);
                                         MessageWindow.Show("I wonder what does the sentence \"Spin a cup, spin a cup, spin spin spin\" mean. Is it telling me to \"spin\" something...?");
-                                        ab.FadeOut(1000);
+                                        aburidashi.FadeOut(1000);
                                         Wait.Run(1000);
                                     }
                                     state = "Move/Reset";
@@ -1433,13 +1433,13 @@ namespace Kioku
                         //からくり錠
                         case "Numeron":
                             {
-                                using (var logo = new Picture())
+                                using (var background = new Picture())
                                 using (var keta1 = new Picture())
                                 using (var keta10 = new Picture())
                                 using (var keta100 = new Picture())
                                 using (var keta1000 = new Picture())
-                                using (var revealsyoku = new Picture())
-                                using (var ring = new Picture())
+                                using (var eatpicture = new Picture())
+                                using (var bitepicture = new Picture())
                                 {
                                     ClickPoint.Clear();
                                     ClickPoint.Add("Go back", 0.5f, 0.97f, 0.85f, 0.065f, "Back");
@@ -1449,64 +1449,64 @@ namespace Kioku
                                     ClickPoint.Add("Rotate", 0.7f, 0.74f, 0.1f, 0.2f, "thousand");
                                     ClickPoint.Add("Open", 0.85f, 0.75f, 0.07f, 0.2f, "open");
 
-                                    logo.height = 1f;
-                                    logo.Reset("numeron.jpg");
+                                    background.height = 1f;
+                                    background.Reset("numeron.jpg");
 
-                                    var ans1 = 0;
-                                    var ans10 = 0;
-                                    var ans100 = 0;
-                                    var ans1000 = 0;
+                                    var digit1 = 0;
+                                    var digit10 = 0;
+                                    var digit100 = 0;
+                                    var digit1000 = 0;
 
                                     keta1.x = 0.26f;
                                     keta1.y = 0.74f;
                                     keta1.width = 0.1f;
                                     keta1.height = 0.2f;
                                     keta1.pictureformat = DirectX.TransparentFormat;
-                                    keta1.Reset(ans1.ToString());
+                                    keta1.Reset(digit1.ToString());
 
                                     keta10.x = 0.41f;
                                     keta10.y = 0.74f;
                                     keta10.width = 0.1f;
                                     keta10.height = 0.2f;
                                     keta10.pictureformat = DirectX.TransparentFormat;
-                                    keta10.Reset(ans10.ToString());
+                                    keta10.Reset(digit10.ToString());
 
                                     keta100.x = 0.55f;
                                     keta100.y = 0.74f;
                                     keta100.width = 0.1f;
                                     keta100.height = 0.2f;
                                     keta100.pictureformat = DirectX.TransparentFormat;
-                                    keta100.Reset(ans100.ToString());
+                                    keta100.Reset(digit100.ToString());
 
                                     keta1000.x = 0.7f;
                                     keta1000.y = 0.74f;
                                     keta1000.width = 0.1f;
                                     keta1000.height = 0.2f;
                                     keta1000.pictureformat = DirectX.TransparentFormat;
-                                    keta1000.Reset(ans1000.ToString());
+                                    keta1000.Reset(digit1000.ToString());
 
-                                    revealsyoku.x = 0.41f;
-                                    revealsyoku.y = 0.52f;
-                                    revealsyoku.width = 0.1f;
-                                    revealsyoku.height = 0.2f;
-                                    revealsyoku.pictureformat = DirectX.TransparentFormat;
-                                    revealsyoku.Reset(ans100.ToString());
+                                    eatpicture.x = 0.41f;
+                                    eatpicture.y = 0.52f;
+                                    eatpicture.width = 0.1f;
+                                    eatpicture.height = 0.2f;
+                                    eatpicture.pictureformat = DirectX.TransparentFormat;
+                                    eatpicture.Reset(digit100.ToString());
 
-                                    ring.x = 0.7f;
-                                    ring.y = 0.52f;
-                                    ring.width = 0.1f;
-                                    ring.height = 0.2f;
-                                    ring.pictureformat = DirectX.TransparentFormat;
-                                    ring.Reset(ans1000.ToString());
+                                    bitepicture.x = 0.7f;
+                                    bitepicture.y = 0.52f;
+                                    bitepicture.width = 0.1f;
+                                    bitepicture.height = 0.2f;
+                                    bitepicture.pictureformat = DirectX.TransparentFormat;
+                                    bitepicture.Reset(digit1000.ToString());
 
                                     //ランダムに数値を決める
-                                    var ra = new System.Random(System.Environment.TickCount);
+                                    var random = new System.Random(System.Environment.TickCount);
 
-                                    int r1, r2, r3, r4;
-                                    r1 = ra.Next(1, 9);
-                                    do r2 = ra.Next(1, 9); while (r2 == r1);
-                                    do r3 = ra.Next(1, 9); while (r3 == r1 || r3 == r2);
-                                    do r4 = ra.Next(1, 9); while (r4 == r1 || r4 == r2 || r4 == r3);
+                                    int answer1, answer2, answer3, answer4;
+                                    answer1 = random.Next(1, 9);
+                                    do answer2 = random.Next(1, 9); while (answer2 == answer1);
+                                    do answer3 = random.Next(1, 9); while (answer3 == answer1 || answer3 == answer2);
+                                    do answer4 = random.Next(1, 9); while (answer4 == answer1 || answer4 == answer2 || answer4 == answer3);
 
                                     if (GameData.Phase == 18)
                                     {
@@ -1541,7 +1541,7 @@ namespace Kioku
                                                 continue;
                                             case "open":
                                                 {
-                                                    if (ans1 == r1 && ans10 == r2 && ans100 == r3 && ans1000 == r4)
+                                                    if (digit1 == answer1 && digit10 == answer2 && digit100 == answer3 && digit1000 == answer4)
                                                     {
                                                         MessageWindow.Show("It opened. There were some books and documents.");
                                                         MessageWindow.Show("Saki", "Let's see... \"Cha* (ちゃ○)\", \"F*iends (な○よし)\"―", "saki_normal.png");
@@ -1578,10 +1578,10 @@ namespace Kioku
                                         }
                                         switch (state)
                                         {
-                                            case "one": ans1++; if (ans1 == 10) ans1 = 0; break;
-                                            case "ten": ans10++; if (ans10 == 10) ans10 = 0; break;
-                                            case "hundred": ans100++; if (ans100 == 10) ans100 = 0; break;
-                                            case "thousand": ans1000++; if (ans1000 == 10) ans1000 = 0; break;
+                                            case "one": digit1++; if (digit1 == 10) digit1 = 0; break;
+                                            case "ten": digit10++; if (digit10 == 10) digit10 = 0; break;
+                                            case "hundred": digit100++; if (digit100 == 10) digit100 = 0; break;
+                                            case "thousand": digit1000++; if (digit1000 == 10) digit1000 = 0; break;
                                         }
                                         switch (state)
                                         {
@@ -1589,35 +1589,35 @@ namespace Kioku
                                             case "ten":
                                             case "hundred":
                                             case "thousand":
-                                                keta1.Reset(ans1.ToString());
-                                                keta10.Reset(ans10.ToString());
-                                                keta100.Reset(ans100.ToString());
-                                                keta1000.Reset(ans1000.ToString());
+                                                keta1.Reset(digit1.ToString());
+                                                keta10.Reset(digit10.ToString());
+                                                keta100.Reset(digit100.ToString());
+                                                keta1000.Reset(digit1000.ToString());
 
-                                                int syoku1 = 0, syoku2 = 0;
+                                                int eats = 0, bites = 0;
 
-                                                if (ans1 == r1) syoku1++;
-                                                if (ans10 == r1) syoku2++;
-                                                if (ans100 == r1) syoku2++;
-                                                if (ans1000 == r1) syoku2++;
+                                                if (digit1 == answer1) eats++;
+                                                if (digit10 == answer1) bites++;
+                                                if (digit100 == answer1) bites++;
+                                                if (digit1000 == answer1) bites++;
 
-                                                if (ans1 == r2) syoku2++;
-                                                if (ans10 == r2) syoku1++;
-                                                if (ans100 == r2) syoku2++;
-                                                if (ans1000 == r2) syoku2++;
+                                                if (digit1 == answer2) bites++;
+                                                if (digit10 == answer2) eats++;
+                                                if (digit100 == answer2) bites++;
+                                                if (digit1000 == answer2) bites++;
 
-                                                if (ans1 == r3) syoku2++;
-                                                if (ans10 == r3) syoku2++;
-                                                if (ans100 == r3) syoku1++;
-                                                if (ans1000 == r3) syoku2++;
+                                                if (digit1 == answer3) bites++;
+                                                if (digit10 == answer3) bites++;
+                                                if (digit100 == answer3) eats++;
+                                                if (digit1000 == answer3) bites++;
 
-                                                if (ans1 == r4) syoku2++;
-                                                if (ans10 == r4) syoku2++;
-                                                if (ans100 == r4) syoku2++;
-                                                if (ans1000 == r4) syoku1++;
+                                                if (digit1 == answer4) bites++;
+                                                if (digit10 == answer4) bites++;
+                                                if (digit100 == answer4) bites++;
+                                                if (digit1000 == answer4) eats++;
 
-                                                revealsyoku.Reset(syoku1.ToString());
-                                                ring.Reset(syoku2.ToString());
+                                                eatpicture.Reset(eats.ToString());
+                                                bitepicture.Reset(bites.ToString());
                                                 state = "Idle";
                                                 break;
                                         }
@@ -1682,17 +1682,17 @@ namespace Kioku
                                 MessageWindow.Show("Maki", "There seems to be nothing special...", "maki_nothing.png");
                                 MessageWindow.Show("Saki", "This is it!", "saki_normal.png");
                                 MessageWindow.Show("Maki", "?", "maki_nothing.png");
-                                using (var ab = new Picture())
+                                using (var salt = new Picture())
                                 {
-                                    ab.pictureformat = DirectX.TransparentFormat;
-                                    ab.width = 0.5f;
-                                    ab.Reset("salt.png");
-                                    ab.FadeIn(1000);
+                                    salt.pictureformat = DirectX.TransparentFormat;
+                                    salt.width = 0.5f;
+                                    salt.Reset("salt.png");
+                                    salt.FadeIn(1000);
                                     Wait.Run(1000);
                                     MessageWindow.Show("Saki", "They say that salt will work on demons!", "saki_normal.png");
                                     MessageWindow.Show("Maki", "Oh, I see! It may help us.", "maki_nothing.png");
                                     MessageWindow.Show("You acquired salt.");
-                                    ab.FadeOut(1000);
+                                    salt.FadeOut(1000);
                                     Wait.Run(1000);
                                 }
                                 GameData.Salt = 1;
@@ -1727,7 +1727,7 @@ namespace Kioku
                         //戸棚の錠
                         case "Nankinjou":
                             {
-                                using (var logo = new Picture())
+                                using (var background = new Picture())
                                 using (var keta1 = new Picture())
                                 using (var keta10 = new Picture())
                                 using (var keta100 = new Picture())
@@ -1741,33 +1741,33 @@ namespace Kioku
                                     ClickPoint.Add("Rotate", 0.78f, 0.78f, 0.05f, 0.1f, "thousand");
                                     ClickPoint.Add("Open", 0.78f, 0.2f, 0.2f, 0.2f, "open");
 
-                                    logo.height = 1f;
-                                    logo.Reset("nankinjou.jpg");
+                                    background.height = 1f;
+                                    background.Reset("nankinjou.jpg");
 
-                                    var ans1 = 0;
-                                    var ans10 = 0;
-                                    var ans100 = 0;
-                                    var ans1000 = 0;
+                                    var digit1 = 0;
+                                    var digit10 = 0;
+                                    var digit100 = 0;
+                                    var digit1000 = 0;
 
                                     keta1.x = 0.78f;
                                     keta1.y = 0.45f;
                                     keta1.width = 0.05f;
-                                    keta1.Reset(ans1.ToString());
+                                    keta1.Reset(digit1.ToString());
 
                                     keta10.x = 0.78f;
                                     keta10.y = 0.56f;
                                     keta10.width = 0.05f;
-                                    keta10.Reset(ans10.ToString());
+                                    keta10.Reset(digit10.ToString());
 
                                     keta100.x = 0.78f;
                                     keta100.y = 0.67f;
                                     keta100.width = 0.05f;
-                                    keta100.Reset(ans100.ToString());
+                                    keta100.Reset(digit100.ToString());
 
                                     keta1000.x = 0.78f;
                                     keta1000.y = 0.78f;
                                     keta1000.width = 0.05f;
-                                    keta1000.Reset(ans1000.ToString());
+                                    keta1000.Reset(digit1000.ToString());
 
                                     if (GameData.Phase == 5)
                                     {
@@ -1798,7 +1798,7 @@ namespace Kioku
                                                 }
                                                 continue;
                                             case "open":
-                                                if (ans1 == 4 && ans10 == 9 && ans100 == 8 && ans1000 == 9)
+                                                if (digit1 == 4 && digit10 == 9 && digit100 == 8 && digit1000 == 9)
                                                 {
                                                     MessageWindow.Show("It opened.");
                                                     MessageWindow.Show("Woman", "What...are you...doing...here...?");
@@ -1814,15 +1814,15 @@ namespace Kioku
                                         }
                                         switch (state)
                                         {
-                                            case "one": ans1++; if (ans1 == 10) ans1 = 0; break;
-                                            case "ten": ans10++; if (ans10 == 10) ans10 = 0; break;
-                                            case "hundred": ans100++; if (ans100 == 10) ans100 = 0; break;
-                                            case "thousand": ans1000++; if (ans1000 == 10) ans1000 = 0; break;
+                                            case "one": digit1++; if (digit1 == 10) digit1 = 0; break;
+                                            case "ten": digit10++; if (digit10 == 10) digit10 = 0; break;
+                                            case "hundred": digit100++; if (digit100 == 10) digit100 = 0; break;
+                                            case "thousand": digit1000++; if (digit1000 == 10) digit1000 = 0; break;
                                         }
-                                        keta1.Reset(ans1.ToString());
-                                        keta10.Reset(ans10.ToString());
-                                        keta100.Reset(ans100.ToString());
-                                        keta1000.Reset(ans1000.ToString());
+                                        keta1.Reset(digit1.ToString());
+                                        keta10.Reset(digit10.ToString());
+                                        keta100.Reset(digit100.ToString());
+                                        keta1000.Reset(digit1000.ToString());
                                         state = "Idle";
                                     }
                                     state = "Move/Reset";
@@ -2137,16 +2137,16 @@ namespace Kioku
                                 var pictures2 = new Picture[names2.GetLength(0)];
 
                                 using (var pause = new Picture("Pause"))
-                                using (var ring1 = new Picture("Pause"))
-                                using (var ring2 = new Picture("Pause"))
-                                using (var ring3 = new Picture("Pause"))
-                                using (var ring4 = new Picture("Pause"))
+                                using (var item1 = new Picture("Pause"))
+                                using (var item2 = new Picture("Pause"))
+                                using (var item3 = new Picture("Pause"))
+                                using (var item4 = new Picture("Pause"))
                                 {
                                     //メニュー描画物
-                                    pictures2[0] = ring1;
-                                    pictures2[1] = ring2;
-                                    pictures2[2] = ring3;
-                                    pictures2[3] = ring4;
+                                    pictures2[0] = item1;
+                                    pictures2[1] = item2;
+                                    pictures2[2] = item3;
+                                    pictures2[3] = item4;
 
                                     pause.height = 1f;
                                     pause.Reset("menu.jpg");
