@@ -18,13 +18,13 @@ namespace Kioku {
 		/// <param name="size">画像の大きさ。</param>
 		/// <param name="region">文字の表示領域。</param>
 		/// <param name="format">画像のフォーマット。</param>
-		/// <param name="stringalighment">文字の配置。</param>
+		/// <param name="stringalignment">文字の配置。</param>
 		/// <returns>画像のインスタンス。</returns>
 		public static Texture FromString(Font font, string str, Size size,
-			Size region, Format format, StringAlignment stringalighment) {
+			Size region, Format format, StringAlignment stringalignment) {
 			
 			// 初期化済みなら
-			if (Window.Avaliable) {
+			if (Window.Available) {
 				Size imagesize;
 				
 				// 文字画像の大きさを作成
@@ -49,8 +49,8 @@ namespace Kioku {
 				using (MemoryStream ms = new MemoryStream()) {
 					using (Bitmap bitmap = new Bitmap(imagesize.Width, imagesize.Height, PixelFormat.Format32bppArgb)) {
 						using (StringFormat stringformat = new StringFormat()) {
-							stringformat.Alignment = stringalighment;
-							stringformat.LineAlignment = stringalighment;
+							stringformat.Alignment = stringalignment;
+							stringformat.LineAlignment = stringalignment;
 							using (Graphics gr2 = Graphics.FromImage(bitmap)) {
 								gr2.DrawString(str, font, new SolidBrush(Color.White),
 									new Rectangle(0, 0, regionsize.Width, regionsize.Height),
@@ -102,7 +102,7 @@ namespace Kioku {
 		/// <returns>画像のインスタンス。</returns>
 		public static Texture FromColor(Color color) {
 			// 初期化済みなら
-			if (Window.Avaliable) {
+			if (Window.Available) {
 				
 				using (MemoryStream ms = new MemoryStream()) {
 					using (Bitmap bitmap = new Bitmap(1, 1, PixelFormat.Format32bppArgb)) {
@@ -132,7 +132,7 @@ namespace Kioku {
 		/// <returns>画像のインスタンス。</returns>
 		public static Texture FromStream(Format format, Stream stream) {
 			// 初期化済みなら
-			if (Window.Avaliable) {
+			if (Window.Available) {
 
 				Texture texture = TextureLoader.FromStream(
 					DirectX.Device, stream,

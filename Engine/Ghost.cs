@@ -51,7 +51,7 @@ namespace Kioku {
 		private static Picture red;
 		private static Picture red2;
 		private static Picture black;
-		private static Picture black2;
+		private static Picture blue;
 		private static float playerhp;
 		private static Stopwatch stopwatch_static;
 
@@ -95,7 +95,7 @@ namespace Kioku {
 			this.stopwatch.Reset();
 		}
 
-		private void ZiggZaggJump() {
+		private void ZigZagJump() {
 			this.x = this.random.Next( 0, 100 ) / 250f + 0.3f;
 			this.y0 = this.y - 10;
 			this.state = State.Going;
@@ -218,7 +218,7 @@ namespace Kioku {
 								break;
 							case Type.Yasu_K:
 								if ( ghost.stopwatch.Milliseconds > 1000 ) {
-									ghost.ZiggZaggJump();
+									ghost.ZigZagJump();
 									if ( ghost.random.Next( 0, 3 ) == 0 ) AddHinotamaZigZag( ghost.y, ghost.boss );
 								}
 								break;
@@ -283,14 +283,14 @@ namespace Kioku {
 
 							case Type.ZigZagJump:
 								if ( ghost.stopwatch.Milliseconds > 1000 ) {
-									ghost.ZiggZaggJump();
+									ghost.ZigZagJump();
 									if ( ghost.random.Next( 0, 10 ) == 0 ) AddHinotama( ghost.y, ghost.boss );
 								}
 								break;
 							case Type.ZigZagJumpStealth:
 								ghost.picture.alpha = (int)Math.LimitF( 255f - Math.Distance2( ghost.picture.x, ghost.picture.y, Mouse.PointF.X, Mouse.PointF.Y ) * 50000f, 0, 255 );
 								if ( ghost.stopwatch.Milliseconds > 1000 ) {
-									ghost.ZiggZaggJump();
+									ghost.ZigZagJump();
 								}
 								break;
 							case Type.Jump:
@@ -382,7 +382,7 @@ namespace Kioku {
 
 				if ( winflag ) {
 					Wait.Run( 2000 );
-					black2.FadeOut( 1000, 32 );
+					blue.FadeOut( 1000, 32 );
 				} else {
 					black.FadeIn( 5000 );
 					Wait.Run( 5000 );
@@ -390,7 +390,7 @@ namespace Kioku {
 				}
 			} // !using
 
-			black2.Hide();
+			blue.Hide();
 			red2.Hide();
 
 			foreach ( Ghost ghost in Ghost.ghosts ) {
@@ -410,7 +410,7 @@ namespace Kioku {
 
 			using ( MP3 syakinnn = new MP3( "syaki-nn.mp3", false ) ) {
 				syakinnn.Play();
-				black2.FadeIn( 1000, 32 );
+				blue.FadeIn( 1000, 32 );
 				foreach ( Ghost ghost in ghosts ) {
 					ghost.picture.FadeIn( 1000 );
 				}
@@ -430,9 +430,9 @@ namespace Kioku {
 			black = new Picture();
 			black.Reset( "Black" );
 			black.Hide();
-			black2 = new Picture();
-			black2.Reset( "Blue" );
-			black2.Hide();
+			blue = new Picture();
+			blue.Reset( "Blue" );
+			blue.Hide();
 
 			stopwatch_static = new Stopwatch();
 
@@ -495,7 +495,7 @@ namespace Kioku {
 		}
 
 		private static void Window_Components( object sender, EventArgs e ) {
-			black2.Draw();
+			blue.Draw();
 			foreach ( Ghost ghost in ghosts ) {
 				ghost.picture.Draw();
 			}

@@ -34,7 +34,7 @@ namespace Kioku {
 		/// BGMを再生します。
 		/// </summary>
 		public void Play() {
-			if (Window.Avaliable) {
+			if (Window.Available) {
 				audio.Stop();
 				audio.Play();
 				audio.Volume = 0;
@@ -44,7 +44,7 @@ namespace Kioku {
 		/// BGMを再生し、再生終了まで待機します。
 		/// </summary>
 		public void PlaySync() {
-			if (Window.Avaliable) {
+			if (Window.Available) {
 				audio.Play();
 				while (Window.While()) {
 					if (!audio.Playing) Window.Break();

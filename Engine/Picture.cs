@@ -70,7 +70,7 @@ namespace Kioku {
 		private Stopwatch movestopwatch;
 		private uint fadeperiod;
 		private uint moveperiod;
-		private FadeState faedstate;
+		private FadeState fadestate;
 		private MoveState movestate;
 		private enum FadeState : int {
 			/// <summary>
@@ -122,13 +122,13 @@ namespace Kioku {
 		public void Draw() {
 			if (texture != null) {
 				// フェードインアウト
-				switch (faedstate) {
+				switch (fadestate) {
 					case FadeState.FadeIn:
 						
 						fadestopwatch.Split();
 						alpha = (int)((double)alpha0*fadestopwatch.Milliseconds/fadeperiod);
 						if (alpha > alpha0) alpha = alpha0;
-						if (fadestopwatch.Milliseconds > fadeperiod) faedstate = FadeState.Normal;
+						if (fadestopwatch.Milliseconds > fadeperiod) fadestate = FadeState.Normal;
 						
 						break;
 					case FadeState.FadeOut:
@@ -136,7 +136,7 @@ namespace Kioku {
 						fadestopwatch.Split();
 						alpha = (int)((double)alpha0*(fadeperiod-fadestopwatch.Milliseconds)/fadeperiod);
 						if (alpha < 0) alpha = 0;
-						if (fadestopwatch.Milliseconds > fadeperiod) faedstate = FadeState.Normal;
+						if (fadestopwatch.Milliseconds > fadeperiod) fadestate = FadeState.Normal;
 						
 						break;
 				}
@@ -206,7 +206,7 @@ namespace Kioku {
 		/// <param name="period">フェードにかける時間。</param>
 		public void FadeIn(uint period) {
 			fadestopwatch.Reset();
-			faedstate = FadeState.FadeIn;
+			fadestate = FadeState.FadeIn;
 			fadeperiod = period;
 			alpha0 = 255;
 		}
@@ -217,7 +217,7 @@ namespace Kioku {
 		/// <param name="alpha">透明度（0-255）。</param>
 		public void FadeIn(uint period, int alpha) {
 			fadestopwatch.Reset();
-			faedstate = FadeState.FadeIn;
+			fadestate = FadeState.FadeIn;
 			fadeperiod = period;
 			alpha0 = alpha;
 		}
@@ -227,7 +227,7 @@ namespace Kioku {
 		/// <param name="period">フェードにかける時間。</param>
 		public void FadeOut(uint period) {
 			fadestopwatch.Reset();
-			faedstate = FadeState.FadeOut;
+			fadestate = FadeState.FadeOut;
 			fadeperiod = period;
 			alpha0 = 255;
 		}
@@ -238,7 +238,7 @@ namespace Kioku {
 		/// <param name="alpha">透明度（0-255）。</param>
 		public void FadeOut(uint period, int alpha) {
 			fadestopwatch.Reset();
-			faedstate = FadeState.FadeOut;
+			fadestate = FadeState.FadeOut;
 			fadeperiod = period;
 			alpha0 = alpha;
 		}
@@ -304,7 +304,7 @@ namespace Kioku {
 			}
 			
 			// 初期化済みなら
-			if (Window.Avaliable) {
+			if (Window.Available) {
 				// 矩形を画像の大きさにセットし直し
 				rectangle.Width = texture.GetLevelDescription(0).Width;
 				rectangle.Height = texture.GetLevelDescription(0).Height;

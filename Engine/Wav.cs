@@ -13,7 +13,7 @@ namespace Kioku {
 
 		static Wav() {
 			device = new Device();
-			if (Window.Avaliable) device.SetCooperativeLevel(Window.Form, CooperativeLevel.Priority);
+			if (Window.Available) device.SetCooperativeLevel(Window.Form, CooperativeLevel.Priority);
 		}
 
 		/// <summary>

@@ -56,7 +56,7 @@ namespace Kioku {
 		/// <summary>
 		/// デバイスが作成済みならtrue。
 		/// </summary>
-		public static bool Avaliable {
+		public static bool Available {
 			get { return DirectX.Device != null; }
 		}
 
