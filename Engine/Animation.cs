@@ -43,7 +43,8 @@ namespace Kioku {
 					this.pictures[this.number].pictureformat = this.pictureformat;
 					this.pictures[this.number].Draw();
 				}
-			} catch {
+			} catch ( Exception e ) {
+				Logger.Log( e.ToString() );
 				System.Windows.Forms.MessageBox.Show( this.number.ToString() );
 			}
 		}

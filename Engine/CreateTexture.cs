@@ -52,7 +52,7 @@ namespace Kioku {
 							stringformat.Alignment = stringalignment;
 							stringformat.LineAlignment = stringalignment;
 							using (Graphics gr2 = Graphics.FromImage(bitmap)) {
-								gr2.DrawString(str, font, new SolidBrush(Color.White),
+								gr2.DrawString(str, font, Brushes.White,
 									new Rectangle(0, 0, regionsize.Width, regionsize.Height),
 									stringformat);
 							}

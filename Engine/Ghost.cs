@@ -357,7 +357,7 @@ namespace Kioku {
 					for ( int i = 0 ; i < ghosts.Count ; i++ ) {
 						if ( ((Ghost)ghosts[i]).hp <= 0 ) {
 							((Ghost)ghosts[i]).picture.Dispose();
-							ghosts.RemoveAt( i );
+							ghosts.RemoveAt( i-- );
 						}
 					}
 

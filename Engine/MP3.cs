@@ -46,6 +46,7 @@ namespace Kioku {
 		public void PlaySync() {
 			if (Window.Available) {
 				audio.Play();
+				audio.Volume = 0;
 				while (Window.While()) {
 					if (!audio.Playing) Window.Break();
 					Window.Refresh();

@@ -270,9 +270,9 @@ namespace Kioku {
 			
 			// StreamManagerに名前のリソースがあれば取りだし
 			try {
-				System.IO.Stream s = StreamManager.Get(name);
-				texture = CreateTexture.FromStream(pictureformat, s);
-				s.Close();
+				using (System.IO.Stream s = StreamManager.Get(name)) {
+					texture = CreateTexture.FromStream(pictureformat, s);
+				}
 			}
 			catch {
 				

@@ -21,8 +21,9 @@ namespace Kioku {
 		/// </summary>
 		/// <param name="stream">ファイルストリーム。</param>
 		public Wav(Stream stream) {
-			secondarybuffer = new SecondaryBuffer(stream, device);
-			stream.Close();
+			using (stream) {
+				secondarybuffer = new SecondaryBuffer(stream, device);
+			}
 		}
 		
 		/// <summary>
