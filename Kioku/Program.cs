@@ -32,7 +32,7 @@ namespace Kioku
                     }
                 }
             }
-            catch { }
+            catch (Exception e) { Logger.Log(e.ToString()); }
             Dest();
         }
 

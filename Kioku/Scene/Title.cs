@@ -135,6 +135,7 @@ namespace Kioku
                                                         }
                                                     }
                                                 }
+                                                regKey.Close();
                                             }
                                             System.Diagnostics.Process.Start(location, "http://rennetia.example/");
                                             MessageWindow.Show("システム", "ブラウザを起動しました。表示されるまで暫くお待ちください。");
