@@ -147,7 +147,7 @@ namespace Kioku
                         case "End": Window.Break(); break;
                     }
             }
-            catch { }
+            catch (Exception e) { Logger.Log(e.ToString()); }
 
             Dest();
         }
@@ -347,6 +347,7 @@ namespace Kioku
                                                     }
                                                 }
                                             }
+                                            regkey.Close();
                                         }
                                         Process.Start(browserPath, "http://games.example/");
                                         MessageWindow.Show("System", "Now the browser is running. Please wait while the page loads.");
